@@ -1,5 +1,5 @@
 using UnityEngine;
-using Shared;
+using static Shared;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
 using System;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using System.IO;
 using Boomlagoon.JSON;
-using Shared;
+using static Shared;
 using System;
 
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Shared;
+using static Shared;
 using System;
 
 public class MainPanel : MonoBehaviour
