@@ -366,7 +366,7 @@ public class Menu : MonoBehaviour {
 		
 		string stageName;
 
-		stageName = GameData.csvPresetStage.GetValue(StageID, "JapaneseTitle");
+		stageName = GameData.csvPresetStage.GetValue(StageID, Application.systemLanguage == SystemLanguage.Japanese ? "JapaneseTitle" : "EnglishTitle");
 			
 		
 		Play.Interface.setStageName(stageName);

@@ -92,7 +92,7 @@ namespace Play
 		public void Retry () {
 			SoundManager.Instance.PlaySE(23);
 			HideAds();
-			Application.LoadLevel("Play");
+			Application.LoadLevel("play");
 		}
 
 		public void StageSelect () {
