@@ -33,6 +33,8 @@ public class MapScrollInputScript : MonoBehaviour, IBeginDragHandler, IDragHandl
     }
 
     void Update() {
+        MouseScroll();
+        KeyScroll();
     }
 
     //マウスのスクロールに対して、スクロール移動を行う
