@@ -6,12 +6,15 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public static class Taps {
 	public const string Help =
 		"tap <name or shown text>     a tap (Button.onClick, or the handlers the scene wires)\n" +
 		"press <name or text> [n]     pointer down, n frames held (default 90), pointer up\n" +
-		"drag <name> <name> ...       pointer down on the first, over the others, up on the last\n" +
+		"drag <name> <name> ...       pointer down on the first, over the others, then up\n" +
+		"swipe <name> <dx> <dy> [n]   a drag gesture on the object, moving dx,dy pixels in n steps\n" +
+		"put <name> <x> <y>           puts the object at that cell of the play scene (0.48 a cell)\n" +
 		"key <KeyCode>                a key pressed for one frame (Escape, Space, LeftArrow ...)\n" +
 		"hold <KeyCode> / release <KeyCode>\n" +
 		"<n> or frames <n>            run n frames (60 a second)\n" +
@@ -31,6 +34,8 @@ public static class Taps {
 		case "tap": Tap(rest); break;
 		case "press": Press(rest); break;
 		case "drag": Drag(rest.Split(' ')); break;
+		case "swipe": Swipe(rest.Split(' ')); break;
+		case "put": Put(rest.Split(' ')); break;
 		case "key": Key(rest); break;
 		case "hold": EngineHost.KeyDown(ParseKey(rest)); EngineHost.Step(1); break;
 		case "release": EngineHost.KeyUp(ParseKey(rest)); EngineHost.Step(1); break;
@@ -115,7 +120,7 @@ public static class Taps {
 		Wiring w = go.GetComponent<Wiring>();
 		if (w != null) w.click.Invoke();
 		foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
-			if (b is IPointerClickHandler) ((IPointerClickHandler)b).OnPointerClick(Pointer(go));
+			if (b is IPointerClickHandler && !(b is Button)) ((IPointerClickHandler)b).OnPointerClick(Pointer(go));
 		EngineHost.Step(5);
 	}
 
@@ -140,12 +145,40 @@ public static class Taps {
 			GameObject go = Find(names[i]);
 			Wiring lw = last.GetComponent<Wiring>();
 			if (lw != null) lw.exit.Invoke();
+			foreach (MonoBehaviour b in last.GetComponents<MonoBehaviour>())
+				if (b is IPointerExitHandler) ((IPointerExitHandler)b).OnPointerExit(Pointer(last));
 			Wiring w = go.GetComponent<Wiring>();
 			if (w != null) w.enter.Invoke();
 			EngineHost.Step(1);
 			last = go;
 		}
-		Up(last);
+		Up(first);
 		EngineHost.Step(5);
+	}
+
+	public static void Swipe(string[] args) {
+		GameObject go = Find(args[0]);
+		Vector2 d = new Vector2(float.Parse(args[1]), float.Parse(args[2]));
+		int steps = args.Length > 3 ? int.Parse(args[3]) : 10;
+		PointerEventData data = Pointer(go);
+		data.pressPosition = data.position;
+		foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+			if (b is IBeginDragHandler) ((IBeginDragHandler)b).OnBeginDrag(data);
+		for (int i = 0; i < steps; i++) {
+			data.delta = d / steps;
+			data.position += data.delta;
+			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+				if (b is IDragHandler) ((IDragHandler)b).OnDrag(data);
+			EngineHost.Step(1);
+		}
+		foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+			if (b is IEndDragHandler) ((IEndDragHandler)b).OnEndDrag(data);
+		EngineHost.Step(5);
+	}
+
+	public static void Put(string[] args) {
+		GameObject go = Find(args[0]);
+		go.transform.position = new Vector3(float.Parse(args[1]) * 0.48f, float.Parse(args[2]) * 0.48f, go.transform.position.z);
+		EngineHost.Step(1);
 	}
 }
