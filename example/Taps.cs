@@ -114,7 +114,7 @@ public static class Taps {
 		Down(go);
 		Up(go);
 		if (button != null) {
-			if (button.interactable) button.onClick.Invoke();
+			if (button.enabled && button.interactable) button.onClick.Invoke();
 			else Console.WriteLine("'" + what + "' is not interactable");
 		}
 		Wiring w = go.GetComponent<Wiring>();
