@@ -1,6 +1,6 @@
 // The host's part: the prefabs the play scene loads through Resources, with blank art. A part id that a script
 // of src/Play serves gets that script, a BoxCollider2D and a blank sprite; any other part is a plain block tagged
-// and layered Block. The hint block of the preset stages is part 600, outside the editor's palette.
+// and layered Block. The hint block of the preset stages is part 600, the checkpoint 601, outside the editor's palette.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,7 +8,7 @@ using Play;
 
 public static class Prefabs {
 	public const float Cell = 0.48f;
-	const int LastPart = 600;
+	const int LastPart = 601;
 
 	static Sprite blank;
 	public static Sprite Blank {
@@ -20,7 +20,7 @@ public static class Prefabs {
 
 	// part id -> the script it carries, and whether its collider is a trigger
 	static readonly Dictionary<int, Type> scripts = new Dictionary<int, Type>();
-	static readonly HashSet<int> triggers = new HashSet<int> { 1, 5, 83, 94, 95, 98, 99, 104, 105, 106, 107, 108, 119, 152, 260 };
+	static readonly HashSet<int> triggers = new HashSet<int> { 1, 5, 83, 94, 95, 98, 99, 104, 105, 106, 107, 108, 119, 152, 260, 601 };
 
 	static void Serve(Type script, params int[] ids) {
 		foreach (int id in ids) scripts[id] = script;
@@ -47,6 +47,7 @@ public static class Prefabs {
 		Serve(typeof(Enemy259), 259);
 		Serve(typeof(Enemy260), 260);
 		Serve(typeof(BlockHint), 600);
+		Serve(typeof(BlockContinue), 601);
 		for (int id = 1; id <= LastPart; id++) {
 			int part = id;
 			EngineHost.RegisterPrefab("Parts/" + part, () => Part(part));
@@ -118,7 +119,7 @@ public static class Prefabs {
 		Type script;
 		if (!scripts.TryGetValue(id, out script)) return go;
 		box.isTrigger = triggers.Contains(id);
-		if (id >= 256) {
+		if (id >= 256 && id < 500) {
 			go.tag = "Untagged";
 			go.layer = LayerMask.NameToLayer("Enemy");
 			go.AddComponent<Rigidbody2D>();
