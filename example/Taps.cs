@@ -15,6 +15,7 @@ public static class Taps {
 		"drag <name> <name> ...       pointer down on the first, over the others, then up\n" +
 		"swipe <name> <dx> <dy> [n]   a drag gesture on the object, moving dx,dy pixels in n steps\n" +
 		"put <name> <x> <y>           puts the object at that cell of the play scene (0.48 a cell)\n" +
+		"type <name> <text>           types the text into the input field, then ends the edit\n" +
 		"key <KeyCode>                a key pressed for one frame (Escape, Space, LeftArrow ...)\n" +
 		"hold <KeyCode> / release <KeyCode>\n" +
 		"<n> or frames <n>            run n frames (60 a second)\n" +
@@ -36,6 +37,7 @@ public static class Taps {
 		case "drag": Drag(rest.Split(' ')); break;
 		case "swipe": Swipe(rest.Split(' ')); break;
 		case "put": Put(rest.Split(' ')); break;
+		case "type": Type(rest); break;
 		case "key": Key(rest); break;
 		case "hold": EngineHost.KeyDown(ParseKey(rest)); EngineHost.Step(1); break;
 		case "release": EngineHost.KeyUp(ParseKey(rest)); EngineHost.Step(1); break;
@@ -173,6 +175,15 @@ public static class Taps {
 		}
 		foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
 			if (b is IEndDragHandler) ((IEndDragHandler)b).OnEndDrag(data);
+		EngineHost.Step(5);
+	}
+
+	public static void Type(string rest) {
+		int space = rest.IndexOf(' ');
+		string text = space < 0 ? "" : rest.Substring(space + 1);
+		InputField field = Find(space < 0 ? rest : rest.Substring(0, space)).GetComponent<InputField>();
+		field.text = text;
+		field.onEndEdit.Invoke(text);
 		EngineHost.Step(5);
 	}
 

@@ -109,6 +109,7 @@ public static class MenuScene {
 		Btn("CreateOKButton", sizeView, "$btnOK", create.OnSubmitCreateOrReset);
 		Btn("CreateCancelButton", sizeView, "$btnCancel", eh.OnClickCancelCloseDialog);
 		create.StageNameInputField = Add<InputField>("StageNameInputField", publishView, typeof(Image));
+		UnityEventTools.AddPersistentListener(create.StageNameInputField.onEndEdit, create.OnEndEdit);
 		create.UserTagIDSelector = Selector("UserTagIDSelector", publishView, new[] { "1", "2", "3", "4", "5", "6" }, CategoryKeys);
 		create.BgSelector = Selector("BgSelector", publishView, new string[0], new string[0]);
 		create.BgSelector.gameObject.AddComponent<BgScrollView>().BackgroundItemPrefab =

@@ -109,6 +109,10 @@ namespace UnityEngine.UI
 		string m_Text = "";
 
 		public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+		/// <summary>Sent with the text when editing ends (the host sends it after typing).</summary>
+		public SubmitEvent onEndEdit = new SubmitEvent();
+
+		public class SubmitEvent : UnityEngine.Events.UnityEvent<string> { }
 	}
 
 	public class ScrollRect : MonoBehaviour
