@@ -21,14 +21,41 @@ public class EventHandler : MonoBehaviour {
 
     public void OnClickEditButton()
     {
+        Compo.Menu.SwitchPanel("MainPanel");
+        Compo.TitleBar.ShowEditorTitle();
+        Compo.MainPanel.ScrollView.ShowMyStage();
+        Compo.MainPanel.ScrollView.GetComponentsInChildren<ScrollItemView>()[UserStage.CurrentSlot].GetButton().onClick.Invoke();
+        if (!MyStageUpdated)
+        {
+            MyStageUpdated = true;
+            UpdateMyStageInfomation();
+        }
     }
 
 	public void UpdateMyStageInfomation()
 	{
+		for (int i = 0; i < UserStage.MaxUserStages; i++)
+		{
+			int slot = i;
+			var item = UserStage.LoadUserStageMeta(slot);
+			if (item.IsPublic != 1) continue;
+			Compo.ApiClient.API_FIND("StageID", item.StageID, "desc", 0, 1, array =>
+			{
+				if (array.Length == 0) return;
+				item.LoadFromJSONObject(array[0].Obj);
+				UserStage.SaveUserStageMeta(slot, item);
+			});
+		}
 	}
 
     public void OnClickSearchButton(bool ShowRecommend = true)
     {
+        Compo.Menu.SwitchPanel("MainPanel");
+        Compo.TitleBar.ShowSearchTitle();
+        if (ShowRecommend)
+        {
+            OnClickRecommendButton("new");
+        }
     }
 
     public void OnClickStageAdButton_backup()
@@ -37,6 +64,8 @@ public class EventHandler : MonoBehaviour {
 
     public void OnClickStageAdButton(string StageID)
     {
+        OnClickSearchButton(false);
+        FindStages("StageID", StageID, SearchResult);
     }
 
     public void OnClickContestButton()
@@ -104,6 +133,22 @@ public class EventHandler : MonoBehaviour {
 
     public void OnClickUploadStage()
     {
+        int slot = UserStage.CurrentSlot;
+        var item = UserStage.LoadUserStageMeta(slot);
+        Compo.ApiClient.DialogTransmitting.Show();
+        Compo.ApiClient.API_PostData(item.StageID, item.StageName, item.StageSize, item.BGID, item.StarCount, item.UserTagID,
+            File.ReadAllBytes(UserStage.GetUserStageFilePath(slot)), File.ReadAllBytes(UserStage.GetUserStageThumbnailFilePath(slot)), json =>
+            {
+                Compo.ApiClient.DialogTransmitting.Hide();
+                if (json.GetBoolean("Success"))
+                {
+                    item.StageID = json.GetString("Data");
+                    item.IsPublic = 1;
+                    UserStage.SaveUserStageMeta(slot, item);
+                    OnClickEditButton();
+                    Compo.DialogSocial.Show(null);
+                }
+            });
     }
 
     public void OnClickUploadStage_backup()
@@ -112,6 +157,14 @@ public class EventHandler : MonoBehaviour {
 
     public void OnClickCloseStage()
     {
+        int slot = UserStage.CurrentSlot;
+        var item = UserStage.LoadUserStageMeta(slot);
+        Compo.ApiClient.API_Close(() =>
+        {
+            item.IsPublic = 0;
+            UserStage.SaveUserStageMeta(slot, item);
+            OnClickEditButton();
+        }, item.StageID);
     }
 
     public void OnClickMyStageSetting()
@@ -204,14 +257,25 @@ public class EventHandler : MonoBehaviour {
 
     public void OnClickRecommendButton(string method)
     {
+        FindStages("Recommend", method, SearchResult);
     }
 
     public void OnClickSimmulerSearchButton()
     {
+        FindStages("Similar", StageDetailPanel.CurrentStageID, SearchResult);
     }
 
     public void OnSubmitFreewordSearch()
     {
+        FindStages("Freeword", Compo.FreewordPanel.FreewordInputField.text, SearchResultNoClick);
+    }
+
+    private void FindStages(string method, string value, Action<JSONArray> fetch)
+    {
+        Compo.ApiClient.DialogTransmitting.Show();
+        Compo.MainPanel.ScrollView.Clear();
+        OtherUserStage.ClearCache();
+        Compo.ApiClient.API_FIND(method, value, "desc", 0, 10, fetch);
     }
 
     private void SearchResult(JSONArray array)
@@ -247,22 +311,44 @@ public class EventHandler : MonoBehaviour {
 
     public void OnClickCategoryButton(string userTagId)
     {
+        FindStages("Category", userTagId, SearchResultNoClick);
     }
 
     public void OnClickPutReport()
     {
+        if (UserSetting.Instance.CheckDisLike(StageDetailPanel.CurrentStageID))
+        {
+            Compo.ApiClient.API_IncValue("REPORT", StageDetailPanel.CurrentStageID);
+        }
     }
 
     public void OnClickPutGood()
     {
+        if (UserSetting.Instance.CheckLike(StageDetailPanel.CurrentStageID))
+        {
+            Compo.ApiClient.API_IncValue("GOOD", StageDetailPanel.CurrentStageID);
+            var item = OtherUserStage.GetMeta(StageDetailPanel.CurrentStageID);
+            item.GoodCount++;
+            OtherUserStage.AddMeta(item);
+            Compo.StageDetailPanel.ShowPublishedStage(item);
+        }
     }
 
     public void OnClickPlayUserStage()
     {
+        string StageID = StageDetailPanel.CurrentStageID;
         var item = OtherUserStage.GetStageDataCache(StageDetailPanel.CurrentStageID);
         if (item != null)
         {
             StartAnotherStageData(StageDetailPanel.CurrentStageID, item);
+        }
+        else
+        {
+            StartCoroutine(Compo.ApiClient.API_GETSTAGEDATA(StageID, data =>
+            {
+                OtherUserStage.SetStageDataCache(StageID, data);
+                StartAnotherStageData(StageID, data);
+            }));
         }
     }
 

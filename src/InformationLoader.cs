@@ -25,6 +25,14 @@ public class InformationLoader : MonoBehaviour
 			key += "English";
 			linkKey += "EnglishLink";
 		}
+		Compo.ApiClient.API_KeyValue(key, text =>
+		{
+			GetComponent<Text>().text = text;
+		});
+		Compo.ApiClient.API_KeyValue(linkKey, link =>
+		{
+			RecentInformationLink = link;
+		});
 	}
 
 	// Use this for initialization

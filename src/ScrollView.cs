@@ -160,6 +160,13 @@ public class ScrollView : MonoBehaviour
 			string UserTagID = GameData.csvBgList.GetValue(item.BGID, "SpriteName");
 			var UserTagSprite = SpriteMaster.GetSprite("MenuParts2", UserTagID);
 			ItemView.MainThumbnail.GetComponent<Image>().sprite = UserTagSprite;
+
+			ItemView.StartCoroutine(Compo.ApiClient.API_GETTHUMBNAIL(item.StageID, image => {
+				ItemView.LoadStageThumbnail(OtherUserStage.AddThumbnail(item.StageID, image));
+				if(item == records[0] && onFinishedFirstItem != null){
+					onFinishedFirstItem(item);
+				}
+			}));
 		}
 
 		var NextFindButton = Instantiate(NextFindPrefab) as GameObject;
@@ -171,6 +178,7 @@ public class ScrollView : MonoBehaviour
 	}
 
 	void FindNext(){
+		Compo.ApiClient.FindNext();
 	}
 
 	void ClickedItem(int instanceId){

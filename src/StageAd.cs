@@ -9,6 +9,7 @@ public class StageAd : MonoBehaviour {
 	static bool enabled = false;
 
 	void Start () {
+		checkAd();
 	}
 
 	void checkAd(){

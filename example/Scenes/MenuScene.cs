@@ -83,7 +83,7 @@ public static class MenuScene {
 		result.ScoreClearTime = Txt("ScoreClearTime", result.transform, "");
 		result.ScoreStarCount = Txt("ScoreStarCount", result.transform, "");
 		result.ScoreRetryCount = Txt("ScoreRetryCount", result.transform, "");
-		result.OKButton = Btn("ResultOKButton", result.transform, "$btnOK", null);
+		result.OKButton = Btn("ResultOKButton", result.transform, "$btnOK", result.OnClickOk);
 		result.ShareButton = Btn("ResultShareButton", result.transform, "$btnShare", result.OnClickSocialOk);
 		result.ClearTimeMedal = Medal("ClearTimeMedal", result.transform, "Clear time medal");
 		result.StarCountMedal = Medal("StarCountMedal", result.transform, "Star medal");

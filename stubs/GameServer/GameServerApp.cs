@@ -11,7 +11,7 @@
 //   Method "StageID"    Value = a StageID: that one stage.
 //   Category, Freeword and Similar are newest first; Order "asc" makes them oldest first.
 // IncValue: form field Field: "CLEAR" -> ClearCount, "GOOD" -> GoodCount, "REPORT" -> ReportCount (kept, not in
-//   the record), "PLAY" -> PlayCount, "DOWNLOAD" -> DownloadCount. GetStageData also counts DownloadCount.
+//   the record), "PLAY" -> PlayCount, "DOWNLOAD" -> DownloadCount. GetStageData also counts DownloadCount and PlayCount (nothing in the client counts plays).
 // Key folder: KeyValue/{key} answers the text of the file named exactly {key} (trailing line breaks dropped,
 //   "" when missing); KeyBinary/{key} answers the bytes of binary/{key} in that folder (empty when missing),
 //   so "StageAd" (a StageID) and binary/StageAd (its banner image) can live side by side.
@@ -217,6 +217,7 @@ public static class GameServerApp
 				Stage s;
 				if (!store.Stages.TryGetValue(stageId, out s)) return Results.NotFound();
 				s.DownloadCount++;
+				s.PlayCount++;
 				return Results.Bytes(s.Data, "application/octet-stream");
 			}
 		});
