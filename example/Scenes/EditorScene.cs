@@ -94,7 +94,7 @@ public static class EditorScene {
 		GameObject scale = Btn("ButtonScale", toolBar, 0, -400, tbs.ClickScale);
 		GameObject scroll = Btn("ButtonScroll", toolBar, 0, -470, tbs.ClickScroll);
 		Btn("ButtonTestPlay", toolBar, 0, -530, data.testPlay);
-		UnityEventTools.AddPersistentListener(back.AddComponent<Button>().onClick, menuButton.pushBackButton);
+		EngineHost.AddPersistentListener(back.AddComponent<Button>().onClick, menuButton.pushBackButton);
 
 		// The property window, which is also the error window: direction / time / length rows of four buttons,
 		// the error row of seven tiles, OK of each (one shown at a time) and the dark backdrop behind it.
@@ -143,7 +143,7 @@ public static class EditorScene {
 			Set(s, "partsImage", image, "selectedMakerObj", selected, "tabMakerObj", tabMaker, "cannnonPartsPrefab", cannonParts);
 			s.partsSelectSE = select;
 			b.AddComponent<EditorTapName>();
-			UnityEventTools.AddPersistentListener(b.AddComponent<Button>().onClick, s.partsTouch);
+			EngineHost.AddPersistentListener(b.AddComponent<Button>().onClick, s.partsTouch);
 			return b;
 		});
 		GameObject tabBlock = EngineHost.MakeAsset(() => {
@@ -154,7 +154,7 @@ public static class EditorScene {
 			Set(s, "tabImage", image, "selectedMakerObj", selected);
 			s.tabSelectSE = select;
 			t.AddComponent<EditorTapName>();
-			UnityEventTools.AddPersistentListener(t.AddComponent<Button>().onClick, s.tabSelect);
+			EngineHost.AddPersistentListener(t.AddComponent<Button>().onClick, s.tabSelect);
 			return t;
 		});
 		GameObject mapBlock = EngineHost.MakeAsset(() => {
@@ -171,13 +171,13 @@ public static class EditorScene {
 				"propertyCirclePrefab", propertyCircle, "shotMarkPrefab", shotMark, "boxEffectPrefab", boxEffect, "putEffectPrefab", putEffect);
 			// EventTrigger: pointer down / up also reach the map (MapContentScript), enter / exit / click the block.
 			Wiring w = Wiring.On(b);
-			UnityEventTools.AddPersistentListener(w.down, mcs.setMouseDown);
-			UnityEventTools.AddPersistentListener(w.down, s.setPartsFirst);
-			UnityEventTools.AddPersistentListener(w.up, mcs.resetMouseDown);
-			UnityEventTools.AddPersistentListener(w.enter, s.setPartsAfter);
-			UnityEventTools.AddPersistentListener(w.exit, s.setPartsExit);
-			UnityEventTools.AddPersistentListener(w.click, s.setPartsClick);
-			UnityEventTools.AddPersistentListener(b.AddComponent<UGuiLongPress>().onLongPress, s.deleteParts);
+			EngineHost.AddPersistentListener(w.down, mcs.setMouseDown);
+			EngineHost.AddPersistentListener(w.down, s.setPartsFirst);
+			EngineHost.AddPersistentListener(w.up, mcs.resetMouseDown);
+			EngineHost.AddPersistentListener(w.enter, s.setPartsAfter);
+			EngineHost.AddPersistentListener(w.exit, s.setPartsExit);
+			EngineHost.AddPersistentListener(w.click, s.setPartsClick);
+			EngineHost.AddPersistentListener(b.AddComponent<UGuiLongPress>().onLongPress, s.deleteParts);
 			return b;
 		});
 		GameObject eraser = (GameObject)UnityEngine.Object.Instantiate(partsBlock);
@@ -226,7 +226,7 @@ public static class EditorScene {
 	static GameObject Btn(string name, GameObject parent, float x, float y, UnityAction onClick) {
 		GameObject go = Img(name, parent, x, y, 64, 64);
 		Button button = go.AddComponent<Button>();
-		if (onClick != null) UnityEventTools.AddPersistentListener(button.onClick, onClick);
+		if (onClick != null) EngineHost.AddPersistentListener(button.onClick, onClick);
 		return go;
 	}
 
@@ -234,7 +234,7 @@ public static class EditorScene {
 		GameObject go = Btn(name, parent, 0, 0, push);
 		UGuiLongPress hold = go.AddComponent<UGuiLongPress>();
 		hold.repeatInterval = 0.1f;
-		UnityEventTools.AddPersistentListener(hold.onLongPress, push);
+		EngineHost.AddPersistentListener(hold.onLongPress, push);
 		return go;
 	}
 

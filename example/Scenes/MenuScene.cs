@@ -109,7 +109,7 @@ public static class MenuScene {
 		Btn("CreateOKButton", sizeView, "$btnOK", create.OnSubmitCreateOrReset);
 		Btn("CreateCancelButton", sizeView, "$btnCancel", eh.OnClickCancelCloseDialog);
 		create.StageNameInputField = Add<InputField>("StageNameInputField", publishView, typeof(Image));
-		UnityEventTools.AddPersistentListener(create.StageNameInputField.onEndEdit, create.OnEndEdit);
+		EngineHost.AddPersistentListener(create.StageNameInputField.onEndEdit, create.OnEndEdit);
 		create.UserTagIDSelector = Selector("UserTagIDSelector", publishView, new[] { "1", "2", "3", "4", "5", "6" }, CategoryKeys);
 		create.BgSelector = Selector("BgSelector", publishView, new string[0], new string[0]);
 		create.BgSelector.gameObject.AddComponent<BgScrollView>().BackgroundItemPrefab =
@@ -125,7 +125,7 @@ public static class MenuScene {
 		chara.PlayerFaceImage = Add<RawImage>("PlayerFaceImage", playerA.transform);
 		chara.CharacterImageOriginal = Add<Image>("CharacterImageOriginal", playerA.transform);
 		chara.StageMapEnabledSelect = Toggle("StageMapEnabledSelect", chara.transform);
-		UnityEventTools.AddPersistentListener(chara.StageMapEnabledSelect.onValueChanged, v => chara.OnClickUseStageMap());
+		EngineHost.AddPersistentListener(chara.StageMapEnabledSelect.onValueChanged, v => chara.OnClickUseStageMap());
 		Btn("CharacterCancelButton", chara.transform, "$btnCancel", chara.Close);
 
 		DialogConfirm confirm = Dialog<DialogConfirm>("DialogConfirm", canvas);
@@ -270,7 +270,7 @@ public static class MenuScene {
 	static Text Label(Button b) { return b.GetComponentInChildren<Text>(); }
 
 	static void On(Button b, UnityAction call) {
-		if (call != null) UnityEventTools.AddPersistentListener(b.onClick, call);
+		if (call != null) EngineHost.AddPersistentListener(b.onClick, call);
 	}
 
 	static GameObject Layout(string name, Transform parent) {

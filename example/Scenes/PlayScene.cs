@@ -139,9 +139,9 @@ public class Contacts : MonoBehaviour {
 		bool trigger = a.isTrigger || b.isTrigger;
 		string message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
 		if (a != null && a.gameObject.activeInHierarchy)
-			a.gameObject.SendMessage(message, trigger ? (object)b : new Collision2D(b), SendMessageOptions.DontRequireReceiver);
+			a.gameObject.SendMessage(message, trigger ? (object)b : EngineHost.Collision(b), SendMessageOptions.DontRequireReceiver);
 		if (b != null && b.gameObject.activeInHierarchy)
-			b.gameObject.SendMessage(message, trigger ? (object)a : new Collision2D(a), SendMessageOptions.DontRequireReceiver);
+			b.gameObject.SendMessage(message, trigger ? (object)a : EngineHost.Collision(a), SendMessageOptions.DontRequireReceiver);
 	}
 
 	void FixedUpdate() {

@@ -50,12 +50,12 @@ public static class WebCamScene {
 
 		// The player's hue (0..1): onValueChanged calls ChangePlayerColor.
 		Slider slider = BuildColorSlider(canvas);
-		UnityEventTools.AddPersistentListener(slider.onValueChanged, value => webCamera.ChangePlayerColor());
+		EngineHost.AddPersistentListener(slider.onValueChanged, value => webCamera.ChangePlayerColor());
 		webCamera.ColorSlider = slider;
 
-		UnityEventTools.AddPersistentListener(LabelButton(canvas, "ShutterButton", "Take Picture", -300, -200).onClick, webCamera.savepict);
-		UnityEventTools.AddPersistentListener(LabelButton(canvas, "DeleteButton", "Delete", 0, -200).onClick, webCamera.OnClickDeletePicture);
-		UnityEventTools.AddPersistentListener(LabelButton(canvas, "BackButton", "Back", -480, 260).onClick, webCamera.OnClickGameTitle);
+		EngineHost.AddPersistentListener(LabelButton(canvas, "ShutterButton", "Take Picture", -300, -200).onClick, webCamera.savepict);
+		EngineHost.AddPersistentListener(LabelButton(canvas, "DeleteButton", "Delete", 0, -200).onClick, webCamera.OnClickDeletePicture);
+		EngineHost.AddPersistentListener(LabelButton(canvas, "BackButton", "Back", -480, 260).onClick, webCamera.OnClickGameTitle);
 
 		// The confirm dialog waits below the screen; Show moves it to the centre and a choice moves it back.
 		GameObject dialog = Ui("DialogDeletePicture", canvas, 0, -1000);
@@ -63,8 +63,8 @@ public static class WebCamScene {
 		dialog.AddComponent<UIPlace>();
 		DialogDeletePicture dialogScript = dialog.AddComponent<DialogDeletePicture>();
 		Label(dialog, "Message", "Delete this picture?", 0, 60);
-		UnityEventTools.AddPersistentListener(LabelButton(dialog, "OKButton", "OK", -120, -60).onClick, () => dialogScript.OnClickButton(true));
-		UnityEventTools.AddPersistentListener(LabelButton(dialog, "CancelButton", "Cancel", 120, -60).onClick, () => dialogScript.OnClickButton(false));
+		EngineHost.AddPersistentListener(LabelButton(dialog, "OKButton", "OK", -120, -60).onClick, () => dialogScript.OnClickButton(true));
+		EngineHost.AddPersistentListener(LabelButton(dialog, "CancelButton", "Cancel", 120, -60).onClick, () => dialogScript.OnClickButton(false));
 	}
 
 	/// <summary>
@@ -86,8 +86,8 @@ public static class WebCamScene {
 			float value = percent / 100f;
 			GameObject stop = Ui("Hue" + percent, sliderObject, -200 + 4 * percent, 0);
 			Wiring wiring = Wiring.On(stop);
-			UnityEventTools.AddPersistentListener(wiring.down, () => slider.value = value);
-			UnityEventTools.AddPersistentListener(wiring.enter, () => slider.value = value);
+			EngineHost.AddPersistentListener(wiring.down, () => slider.value = value);
+			EngineHost.AddPersistentListener(wiring.enter, () => slider.value = value);
 		}
 		return slider;
 	}

@@ -39,6 +39,14 @@ namespace UnityEngine
 			return Path.GetFullPath("Resources");
 		}
 
+		/// <summary>For scene builders: a listener as Unity's inspector stores it with the scene (it survives RemoveAllListeners).</summary>
+		public static void AddPersistentListener(Events.UnityEvent unityEvent, Events.UnityAction call) { unityEvent.AddPersistentCall(call); }
+
+		public static void AddPersistentListener<T0>(Events.UnityEvent<T0> unityEvent, Events.UnityAction<T0> call) { unityEvent.AddPersistentCall(call); }
+
+		/// <summary>For the host sending a contact: the collision with <paramref name="other"/>, the collider that was hit.</summary>
+		public static Collision2D Collision(Collider2D other) { return new Collision2D(other); }
+
 		/// <summary>Maps a script's https://api.example/... address to the server setting.</summary>
 		public static string MapUrl(string url)
 		{

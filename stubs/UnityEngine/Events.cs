@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UnityEngine.Events: UnityAction, UnityEventBase, UnityEvent, UnityEvent<T0>,
-// and UnityEventTools.AddPersistentListener for scene builders (the calls Unity's inspector would store).
+// (EngineHost.AddPersistentListener gives scene builders the calls Unity's inspector would store).
 // Listeners are kept as plain delegates in two private List<Delegate> fields so that Object.Instantiate can
 // deep-copy an event and re-bind the delegates whose target lies in the copied hierarchy.
 using System;
@@ -73,20 +73,6 @@ namespace UnityEngine.Events
 		public void Invoke(T0 arg0)
 		{
 			foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0);
-		}
-	}
-
-	/// <summary>For scene builders: the listeners Unity's inspector stores with the scene.</summary>
-	public static class UnityEventTools
-	{
-		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call)
-		{
-			unityEvent.AddPersistentCall(call);
-		}
-
-		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call)
-		{
-			unityEvent.AddPersistentCall(call);
 		}
 	}
 }

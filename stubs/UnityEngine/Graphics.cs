@@ -154,14 +154,15 @@ namespace UnityEngine
 		/// <summary>Decodes a PNG or JPG into this texture, taking the image's size. False when the data is no image.</summary>
 		public bool LoadImage(byte[] data)
 		{
-			if (data == null || data.Length == 0) return false;
-			StbImageSharp.ImageResult image;
+			StbImageSharp.ImageResult image = null;
 			try {
-				image = StbImageSharp.ImageResult.FromMemory(data, ReadComponents.RedGreenBlueAlpha);
+				if (data != null && data.Length > 0) image = StbImageSharp.ImageResult.FromMemory(data, ReadComponents.RedGreenBlueAlpha);
 			} catch (Exception) {
+			}
+			if (image == null || image.Data == null) {
+				Allocate(8, 8);		// as Unity leaves a texture whose data it could not read
 				return false;
 			}
-			if (image == null || image.Data == null) return false;
 			bool png = data.Length > 4 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
 			m_Format = png ? TextureFormat.ARGB32 : TextureFormat.RGB24;
 			Allocate(image.Width, image.Height);

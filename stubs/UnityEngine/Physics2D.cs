@@ -84,8 +84,7 @@ namespace UnityEngine
 	/// <summary>What OnCollision*2D receives: the other collider, its object and body.</summary>
 	public class Collision2D
 	{
-		/// <summary>For the host sending a contact: <paramref name="other"/> is the collider that was hit.</summary>
-		public Collision2D(Collider2D other)
+		internal Collision2D(Collider2D other)
 		{
 			collider = other;
 		}
