@@ -78,7 +78,5 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -26,11 +26,6 @@ namespace UnityEngine.Events
 			if (call != null) m_Calls.Add(call);
 		}
 
-		protected void RemoveCall(Delegate call)
-		{
-			m_Calls.RemoveAll(d => d.Equals(call));
-		}
-
 		/// <summary>The calls to make now: persistent ones, then the runtime ones (a snapshot).</summary>
 		protected Delegate[] Calls()
 		{
@@ -45,18 +40,12 @@ namespace UnityEngine.Events
 		{
 			m_Calls.Clear();
 		}
-
-		public int GetPersistentEventCount()
-		{
-			return m_PersistentCalls.Count;
-		}
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
 		public void Invoke()
 		{
@@ -68,7 +57,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0)
 		{

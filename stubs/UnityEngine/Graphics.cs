@@ -370,9 +370,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
-
 		public Vector3 ScreenToViewportPoint(Vector3 position)
 		{
 			Rect p = pixelRect;
@@ -409,7 +406,6 @@ namespace UnityEngine
 
 		public void SetTrigger(string name) { m_Bools[name] = true; }
 		public void ResetTrigger(string name) { m_Bools[name] = false; }
-		public void SetBool(string name, bool value) { m_Bools[name] = value; }
 		public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
 	}
 

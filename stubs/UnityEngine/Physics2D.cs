@@ -10,46 +10,24 @@ namespace UnityEngine
 {
 	public class Rigidbody2D : Component
 	{
-		bool m_Sleeping;
-
 		public Vector2 velocity { get; set; }
-		public float angularVelocity { get; set; }
 		public float gravityScale { get; set; } = 1f;
-		public float mass { get; set; } = 1f;
-		public bool isKinematic { get; set; }
 
-		public Vector2 position
-		{
-			get { return transform.position; }
-			set { MovePosition(value); }
-		}
-
-		/// <summary>A force over one fixed step: the velocity changes by force / mass * Time.fixedDeltaTime.</summary>
+		/// <summary>A force over one fixed step (mass 1): the velocity changes by force * Time.fixedDeltaTime.</summary>
 		public void AddForce(Vector2 force)
 		{
-			if (isKinematic) return;
-			velocity += force * (Time.fixedDeltaTime / (mass > 0f ? mass : 1f));
-			m_Sleeping = false;
+			velocity += force * Time.fixedDeltaTime;
 		}
 
-		public void MovePosition(Vector2 position)
-		{
-			Vector3 p = transform.position;
-			transform.position = new Vector3(position.x, position.y, p.z);
-		}
-
-		public void Sleep() { m_Sleeping = true; }
-		public void WakeUp() { m_Sleeping = false; }
-		public bool IsSleeping() { return m_Sleeping; }
-		public bool IsAwake() { return !m_Sleeping; }
+		// Nothing is simulated, so there is nothing to put to sleep or wake.
+		public void Sleep() { }
+		public void WakeUp() { }
 	}
 
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
-
-		public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
 
 		/// <summary>The world box (min, max) of this collider; empty for a shape that is not a box.</summary>
 		internal virtual bool GetBox(out Vector2 min, out Vector2 max)
@@ -92,27 +70,19 @@ namespace UnityEngine
 		public Collider2D collider { get; private set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; set; }
-		public Vector2 point { get; set; }
-		public Vector2 normal { get; set; }
-		public float distance { get; set; }
-		public float fraction { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public static class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 1 << 2;
-		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
+		const int DefaultRaycastLayers = ~(1 << 2);		// all but "Ignore Raycast"
 
 		static IEnumerable<Collider2D> Live(int layerMask)
 		{
@@ -125,32 +95,11 @@ namespace UnityEngine
 
 		public static Collider2D[] OverlapPointAll(Vector2 point)
 		{
-			return OverlapPointAll(point, DefaultRaycastLayers);
-		}
-
-		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask)
-		{
 			List<Collider2D> found = new List<Collider2D>();
-			foreach (Collider2D c in Live(layerMask)) {
+			foreach (Collider2D c in Live(DefaultRaycastLayers)) {
 				if (c.OverlapPoint(point)) found.Add(c);
 			}
 			return found.ToArray();
-		}
-
-		public static Collider2D OverlapPoint(Vector2 point)
-		{
-			return OverlapPoint(point, DefaultRaycastLayers);
-		}
-
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask)
-		{
-			Collider2D[] all = OverlapPointAll(point, layerMask);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end)
-		{
-			return Linecast(start, end, DefaultRaycastLayers);
 		}
 
 		/// <summary>The first box along the segment from start to end (a box holding start is hit at start).</summary>
@@ -159,28 +108,23 @@ namespace UnityEngine
 			RaycastHit2D best = new RaycastHit2D();
 			float bestT = float.MaxValue;
 			Vector2 d = end - start;
-			float length = d.magnitude;
 			foreach (Collider2D c in Live(layerMask)) {
 				Vector2 min, max;
 				if (!c.GetBox(out min, out max)) continue;
 				float t;
-				Vector2 normal;
-				if (!SegmentBox(start, d, min, max, out t, out normal)) continue;
+				if (!SegmentBox(start, d, min, max, out t)) continue;
 				if (t < bestT) {
 					bestT = t;
-					best = new RaycastHit2D {
-						collider = c, point = start + d * t, normal = normal, fraction = t, distance = length * t,
-					};
+					best = new RaycastHit2D { collider = c };
 				}
 			}
 			return best;
 		}
 
 		// Slab test of start + d * t, t in [0, 1], against the box [min, max].
-		static bool SegmentBox(Vector2 start, Vector2 d, Vector2 min, Vector2 max, out float tHit, out Vector2 normal)
+		static bool SegmentBox(Vector2 start, Vector2 d, Vector2 min, Vector2 max, out float tHit)
 		{
 			float t0 = 0f, t1 = 1f;
-			normal = Vector2.zero;
 			tHit = 0f;
 			float[] s = { start.x, start.y }, dir = { d.x, d.y }, lo = { min.x, min.y }, hi = { max.x, max.y };
 			for (int axis = 0; axis < 2; axis++) {
@@ -190,16 +134,11 @@ namespace UnityEngine
 				}
 				float a = (lo[axis] - s[axis]) / dir[axis];
 				float b = (hi[axis] - s[axis]) / dir[axis];
-				float sign = -1f;
-				if (a > b) { float tmp = a; a = b; b = tmp; sign = 1f; }
-				if (a > t0) {
-					t0 = a;
-					normal = axis == 0 ? new Vector2(sign, 0f) : new Vector2(0f, sign);
-				}
+				if (a > b) { float tmp = a; a = b; b = tmp; }
+				if (a > t0) t0 = a;
 				if (b < t1) t1 = b;
 				if (t0 > t1) return false;
 			}
-			if (normal == Vector2.zero) normal = -d.normalized;
 			tHit = t0;
 			return true;
 		}

@@ -35,7 +35,6 @@ namespace UnityEngine
 		static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -69,10 +68,6 @@ namespace UnityEngine
 		{
 			foreach (Transform child in m_Children.ToArray()) child.SetParent(null, true);
 		}
-
-		public int childCount { get { return m_Children.Count; } }
-
-		public Transform GetChild(int index) { return m_Children[index]; }
 
 		/// <summary>A child by name, or a "a/b" path below this transform (inactive children too).</summary>
 		public Transform Find(string name)
