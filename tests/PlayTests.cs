@@ -16,7 +16,7 @@ public class PlayTests {
 
 	/// <summary>A w x h map: floor rows 0-1 (part 9), start gate at cells (2..3, 2..3), goal at (w-4..w-3, 2..3),
 	/// then the given parts as (id, x, y, property or -1). Plain words, as the editor saves.</summary>
-	static byte[] Map(int w, int h, params int[] parts) {
+	internal static byte[] Map(int w, int h, params int[] parts) {
 		int[] part = new int[w * h], prop = Enumerable.Repeat(-1, w * h).ToArray();
 		for (int x = 0; x < w; x++) part[x] = part[w + x] = 9;
 		int[] gates = { 1, 2, 3, 2, 3, 3, 3, 2, 2, 4, 3, 2, 5, w - 4, 3, 6, w - 3, 3, 7, w - 4, 2, 8, w - 3, 2 };
@@ -54,7 +54,7 @@ public class PlayTests {
 	}
 
 	/// <summary>A downloaded stage: its meta in the cache as the search keeps it, then the menu's start.</summary>
-	static void StartUserStage(string stageId, byte[] map) {
+	internal static void StartUserStage(string stageId, byte[] map) {
 		Host.Load("Menu");
 		OtherUserStage.AddMeta(new StageMetaItem { StageID = stageId, StageName = stageId, BGID = "Stage1" });
 		Menu.StartOtherUserStagePlay(stageId, map);
@@ -65,6 +65,20 @@ public class PlayTests {
 	static void UntilScene(string scene) {
 		Host.Until(() => Application.loadedLevelName == scene, "scene " + scene, 600);
 		Host.Run("frames 2");
+	}
+
+	/// <summary>What the typed lines printed (the ad and analytics stand-ins print what they are asked), until the scene.</summary>
+	static string PrintedUntil(string scene, params string[] lines) {
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try {
+			Host.Run(lines);
+			UntilScene(scene);
+		} finally {
+			Console.SetOut(console);
+		}
+		return log.ToString();
 	}
 
 	static string Name(int x, int y) { return ((y << 16) | x).ToString(); }
@@ -149,9 +163,10 @@ public class PlayTests {
 	public void DieAndRetryFromTheCheckpoint() {
 		// checkpoint (601) at (8,2), rabbit (256) at (14,2)
 		StartUserStage("die", Map(40, 14, 601, 8, 2, -1, 256, 14, 2, -1));
-		Host.Run("put Player 8 2", "frames 2", "put Player 14 2");
-		UntilScene("GameOver");
+		string printed = PrintedUntil("GameOver", "put Player 8 2", "frames 2", "put Player 14 2");
 		Assert.Equal("TRY  1", Host.TextOf("TextTry"));
+		Assert.Contains("AdfurikunUtility.showBannerAd 0", printed);
+		Assert.Contains("AdfurikunUtility.showBannerAd 1", printed);
 
 		Host.Run("tap ButtonRetry");
 		UntilScene("play");
@@ -171,16 +186,7 @@ public class PlayTests {
 	public void GiveUpFromTheHud() {
 		StartPreset("Stage1");
 		Host.Run("frames 70");
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try {
-			Host.Run("tap ButtonGiveup");
-			UntilScene("GameOver");
-		} finally {
-			Console.SetOut(console);
-		}
-		Assert.Contains("action=giveup", log.ToString());
+		Assert.Contains("action=giveup", PrintedUntil("GameOver", "tap ButtonGiveup"));
 		Assert.Equal("TRY  1", Host.TextOf("TextTry"));
 		Host.NoErrors();
 	}
@@ -192,24 +198,6 @@ public class PlayTests {
 		Host.Run("frames 70", "put Player 8 2", "frames 120");
 		Near(new Vector2(30 * Cell, 6 * Cell), At("Player"));
 		Assert.False(Globals.playerIsWarp);
-		Host.NoErrors();
-	}
-
-	[Fact]
-	public void TestPlayFromTheEditor() {
-		File.WriteAllBytes(Shared.CurrentStageDataPath, Map(40, 20));
-		PlayerPrefs.SetInt("BASE_X", 0);
-		PlayerPrefs.SetInt("BASE_Y", 0);
-		Host.Load("editor");
-		Host.Run("tap ButtonTestPlay");
-		UntilScene("play");
-		Near(new Vector2(2.5f * Cell, 2.5f * Cell), At("Player"));
-		Host.Run("put Player 36 2");
-		UntilScene("editor");
-
-		Host.Run("tap parts_505", "tap mb_10x04", "tap ButtonTestPlay");
-		UntilScene("play");
-		Near(new Vector2(10 * Cell, 4 * Cell), At("Player"));
 		Host.NoErrors();
 	}
 

@@ -52,6 +52,7 @@ public static class PlayScene {
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		AddSound(new GameObject("SoundManager"));
+		new GameObject("AdfurikunUtility").AddComponent<AdfurikunUtility>();
 
 		GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
 		canvas.AddComponent<Canvas>();

@@ -92,7 +92,7 @@ namespace Play
 		public void Retry () {
 			SoundManager.Instance.PlaySE(23);
 			HideAds();
-			Application.LoadLevel("play");
+			Application.LoadLevel("Play");
 		}
 
 		public void StageSelect () {

@@ -22,7 +22,8 @@ namespace UnityEngine
 			public bool done;
 		}
 
-		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
+		// a scene loads by its name in any case, as in Unity; loadedLevelName is the name it was registered under
+		static readonly Dictionary<string, (string name, Action build)> s_Scenes = new Dictionary<string, (string, Action)>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Func<GameObject>> s_PrefabBuilders = new Dictionary<string, Func<GameObject>>();
 		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 		static readonly List<GameObject> s_SceneObjects = new List<GameObject>();
@@ -55,23 +56,23 @@ namespace UnityEngine
 
 		// ---- scenes and frames ----
 
-		public static void RegisterScene(string name, Action build) { s_Scenes[name] = build; }
+		public static void RegisterScene(string name, Action build) { s_Scenes[name] = (name, build); }
 
 		/// <summary>Destroys the scene's objects, runs the builder, then Awake/OnEnable in the order added.</summary>
 		public static void LoadScene(string name)
 		{
-			Action build;
-			if (!s_Scenes.TryGetValue(name, out build)) {
+			(string name, Action build) scene;
+			if (!s_Scenes.TryGetValue(name, out scene)) {
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 				return;
 			}
 			foreach (GameObject go in s_SceneObjects.ToArray()) DestroyNow(go);
 			s_SceneObjects.Clear();
 			s_Live.Clear();
-			CurrentScene = name;
+			CurrentScene = scene.name;
 			s_Loading = true;
 			try {
-				build();
+				scene.build();
 			} finally {
 				s_Loading = false;
 			}
