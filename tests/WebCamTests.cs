@@ -30,6 +30,10 @@ public class WebCamTests {
 		Assert.True(t.GetPixel(0, 0).r < 0.01f && t.GetPixel(319, 0).r > 0.99f && t.GetPixel(0, 319).g > 0.99f);
 	}
 
+	static Material Face(Component enemy) {
+		return enemy.GetComponentInChildren<ApplyFace>().GetComponent<SpriteRenderer>().material;
+	}
+
 	static Texture Preview() {
 		return Host.Find("Preview").GetComponent<RawImage>().texture;
 	}
@@ -50,6 +54,14 @@ public class WebCamTests {
 		IsThePicture(faces.PlayerAFaceMaterial.GetTexture("_SubTex"));
 		Assert.Equal(0.5f, faces.EnemyAFaceMaterial.GetFloat("_Threshold"));
 		Assert.Same(faces.PlayerAFaceMaterial, Host.Find("Player").GetComponentInChildren<ApplyFace>().GetComponent<SpriteRenderer>().material);
+
+		// enemies 256 and 257 near the start take the two enemies' faces
+		PlayTests.StartUserStage("faces", PlayTests.Map(40, 14, 256, 12, 2, -1, 257, 14, 2, -1));
+		faces = Host.Find("FaceMaterial").GetComponent<FaceMaterial>();
+		Assert.Same(faces.EnemyAFaceMaterial, Face(Object.FindObjectOfType<Play.Enemy256>()));
+		Assert.Same(faces.EnemyBFaceMaterial, Face(Object.FindObjectOfType<Play.Enemy257>()));
+		IsThePicture(faces.EnemyAFaceMaterial.GetTexture("_SubTex"));
+		IsThePicture(faces.EnemyBFaceMaterial.GetTexture("_SubTex"));
 		Host.NoErrors();
 	}
 

@@ -1,6 +1,7 @@
 // The host's part: the prefabs the play scene loads through Resources, with blank art. A part id that a script
 // of src/Play serves gets that script, a BoxCollider2D and a blank sprite; any other part is a plain block tagged
 // and layered Block. The hint block of the preset stages is part 600, the checkpoint 601, outside the editor's palette.
+// The enemies of even part ids take the face of EnemyA, the odd ones that of EnemyB.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -126,6 +127,7 @@ public static class Prefabs {
 			go.AddComponent<Animator>();
 			Child(go, "HitGroundL").transform.localPosition = new Vector3(-0.2f, -0.26f, 0);
 			Child(go, "HitGroundR").transform.localPosition = new Vector3(0.2f, -0.26f, 0);
+			FaceParts.AddApplyFace(Child(go, "Face"), id % 2 == 0 ? ApplyFace.FaceType.EnemyA : ApplyFace.FaceType.EnemyB);
 		}
 		if (id == 76 || id == 600) go.AddComponent<Animator>();
 		if (id == 83) Child(go, "Cannon");
