@@ -42,7 +42,12 @@ public class EventHandler : MonoBehaviour {
 			Compo.ApiClient.API_FIND("StageID", item.StageID, "desc", 0, 1, array =>
 			{
 				if (array.Length == 0) return;
-				item.LoadFromJSONObject(array[0].Obj);
+				var published = new StageMetaItem();
+				published.LoadFromJSONObject(array[0].Obj);
+				item.GoodCount = published.GoodCount;
+				item.PlayCount = published.PlayCount;
+				item.DownloadCount = published.DownloadCount;
+				item.ClearCount = published.ClearCount;
 				UserStage.SaveUserStageMeta(slot, item);
 			});
 		}
