@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public static class Taps {
 	public const string Help =
-		"tap <name or shown text>     a tap (Button.onClick, or the handlers the scene wires)\n" +
+		"tap <name or shown text> [n] a tap (Button.onClick, or the handlers the scene wires); n: the n-th of that name\n" +
 		"press <name or text> [n]     pointer down, n frames held (default 90), pointer up\n" +
 		"drag <name> <name> ...       pointer down on the first, over the others, then up\n" +
 		"swipe <name> <dx> <dy> [n]   a drag gesture on the object, moving dx,dy pixels in n steps\n" +
@@ -72,8 +72,19 @@ public static class Taps {
 			|| go.GetComponents<MonoBehaviour>().Any(b => b is IPointerClickHandler || b is IPointerDownHandler);
 	}
 
-	/// <summary>The active object named so, else the one showing that text (or its nearest tappable parent).</summary>
+	/// <summary>The active object named so, else the one showing that text (or its nearest tappable parent); "what n"
+	/// picks the n-th of those that share the name or the text.</summary>
 	public static GameObject Find(string what) {
+		List<GameObject> found = Named(what);
+		int nth = 1, space = what.LastIndexOf(' ');
+		if (found.Count == 0 && space > 0 && int.TryParse(what.Substring(space + 1), out nth)) found = Named(what.Substring(0, space));
+		List<GameObject> tappable = found.Where(Tappable).ToList();
+		if (tappable.Count > 0) found = tappable;
+		if (nth < 1 || nth > found.Count) throw new ArgumentException("nothing on the screen is named or shows '" + what + "'");
+		return found[nth - 1];
+	}
+
+	static List<GameObject> Named(string what) {
 		Transform[] all = Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).ToArray();
 		List<GameObject> found = all.Where(t => t.name == what).Select(t => t.gameObject).ToList();
 		if (found.Count == 0) {
@@ -84,10 +95,7 @@ public static class Taps {
 				found.Add(t != null ? t.gameObject : text.gameObject);
 			}
 		}
-		GameObject tappable = found.FirstOrDefault(Tappable);
-		GameObject go = tappable != null ? tappable : found.FirstOrDefault();
-		if (go == null) throw new ArgumentException("nothing on the screen is named or shows '" + what + "'");
-		return go;
+		return found;
 	}
 
 	static PointerEventData Pointer(GameObject go) {

@@ -85,13 +85,13 @@ public class MenuTests {
 	[Fact]
 	public void MyStages_ResetSettingsEditAndBack() {
 		Start();
-		Host.Run("tap EditButton", "tap ScrollItemView(Clone)");
+		Host.Run("tap EditButton", "tap ScrollItemView(Clone) 3");
 		Assert.Equal(10, Items().Length);
-		Assert.Equal(0, UserStage.CurrentSlot);
+		Assert.Equal(2, UserStage.CurrentSlot);
 
 		Host.Run("tap ResetStageButton", "tap STAGE_M", "tap CreateOKButton");
-		Assert.Equal("STAGE_M", UserStage.LoadUserStageMeta(0).StageSize);
-		Assert.Equal(Resource("STAGE_M.bytes"), File.ReadAllBytes(UserStage.GetUserStageFilePath(0)));
+		Assert.Equal("STAGE_M", UserStage.LoadUserStageMeta(2).StageSize);
+		Assert.Equal(Resource("STAGE_M.bytes"), File.ReadAllBytes(UserStage.GetUserStageFilePath(2)));
 		Assert.EndsWith("(Medium)", Host.TextOf("CategoryAndSize"));
 
 		Host.Run("tap StageSettingButton");
@@ -100,13 +100,13 @@ public class MenuTests {
 		Assert.Equal("ステージ名が必要です", Host.TextOf("ConfirmDescription"));
 		Host.Run("tap ConfirmOKButton", "tap StageSettingButton");
 		Host.Run("type StageNameInputField Tower", "tap 3", "tap CustomBg1", "tap SubmitButton");
-		StageMetaItem meta = UserStage.LoadUserStageMeta(0);
+		StageMetaItem meta = UserStage.LoadUserStageMeta(2);
 		Assert.Equal(new[] { "Tower", "3", "CustomBg1" }, new[] { meta.StageName, meta.UserTagID, meta.BGID });
 		Assert.Equal("Tower", Host.TextOf("Title"));
 
 		Host.Run("tap EditStageButton");
 		Host.Until(() => Application.loadedLevelName == "editor", "the editor");
-		Assert.Equal(UserStage.GetUserStageFilePath(0), Shared.CurrentStageDataPath);
+		Assert.Equal(UserStage.GetUserStageFilePath(2), Shared.CurrentStageDataPath);
 		Host.Run("tap ButtonBack");
 		Host.Until(() => Application.loadedLevelName == "Menu" && Host.Find("TitleBar") != null, "the menu");
 		Host.Run("frames 3");
@@ -128,12 +128,15 @@ public class MenuTests {
 		Assert.Equal(id, Host.TextOf("StageIDLabel"));
 		Assert.Equal("1", Record(id).Value.GetProperty("IsPublic").GetString());
 
-		// a like from someone else; the next session's first "My stages" brings the counters into the slot
+		// the slot is renamed, someone else likes the stage; the next session's first "My stages" brings the
+		// server's counters into the slot and keeps the slot's own settings
+		Host.Run("tap StageSettingButton", "type StageNameInputField Renamed", "tap SubmitButton");
 		Post("IncValue/x/" + id, Form("Field", "GOOD"));
 		typeof(EventHandler).GetField("MyStageUpdated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		Start();
 		Host.Run("tap EditButton");
 		Host.Until(() => UserStage.LoadUserStageMeta(slot).GoodCount == 1, "the counters of the session");
+		Assert.Equal("Renamed", UserStage.LoadUserStageMeta(slot).StageName);
 		Assert.Equal(1, UserStage.LoadUserStageMeta(slot).IsPublic);
 
 		Host.Run("tap SocialCloseButton", "tap CloseStageButton");
@@ -153,7 +156,7 @@ public class MenuTests {
 		Host.Until(() => Items().Length > 10 && ThumbnailsLoaded(), "the next page");
 
 		Host.Run("tap CategoryButton", "tap Category3");
-		Host.Until(() => Names().Contains(Tag + " 4"), "the category");
+		Host.Until(() => Names().Contains(Tag + " 4") && ThumbnailsLoaded(), "the category");
 		Assert.DoesNotContain(Tag + " 5", Names());
 
 		Host.Run("tap FreewordButton", "type FreewordInputField " + Tag + " 7", "tap FreewordSearchButton");
