@@ -11,7 +11,7 @@
 //   Method "StageID"    Value = a StageID: that one stage.
 //   Category, Freeword and Similar are newest first; Order "asc" makes them oldest first.
 // IncValue: form field Field: "CLEAR" -> ClearCount, "GOOD" -> GoodCount, "REPORT" -> ReportCount (kept, not in
-//   the record), "PLAY" -> PlayCount, "DOWNLOAD" -> DownloadCount. GetStageData also counts DownloadCount and PlayCount (nothing in the client counts plays).
+//   the record). GetStageData counts DownloadCount and PlayCount (nothing in the client counts plays).
 // Key folder: KeyValue/{key} answers the text of the file named exactly {key} (trailing line breaks dropped,
 //   "" when missing); KeyBinary/{key} answers the bytes of binary/{key} in that folder (empty when missing),
 //   so "StageAd" (a StageID) and binary/StageAd (its banner image) can live side by side.
@@ -161,8 +161,6 @@ public static class GameServerApp
 					case "CLEAR": return Ok(S(++s.ClearCount));
 					case "GOOD": return Ok(S(++s.GoodCount));
 					case "REPORT": return Ok(S(++s.ReportCount));
-					case "PLAY": return Ok(S(++s.PlayCount));
-					case "DOWNLOAD": return Ok(S(++s.DownloadCount));
 					default: return Fail();
 				}
 			}

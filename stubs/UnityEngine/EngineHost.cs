@@ -41,10 +41,6 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
-		internal static Touch[] s_Touches = new Touch[0];
-		static Touch[] s_NextTouches;
-		internal static Vector2 s_Scroll;
-		static Vector2 s_NextScroll;
 
 		internal static string CurrentScene = "";
 
@@ -619,12 +615,6 @@ namespace UnityEngine
 		/// <summary>The key is released on the next frame (GetKeyUp on that frame).</summary>
 		public static void KeyUp(KeyCode key) { s_KeyEvents.Add(new KeyValuePair<KeyCode, bool>(key, false)); }
 
-		/// <summary>The touches of the next frame only.</summary>
-		public static void SetTouches(params Touch[] touches) { s_NextTouches = touches; }
-
-		/// <summary>Input.mouseScrollDelta of the next frame only.</summary>
-		public static void MouseScroll(Vector2 delta) { s_NextScroll = delta; }
-
 		static void ApplyInput()
 		{
 			s_Down.Clear();
@@ -637,45 +627,6 @@ namespace UnityEngine
 				}
 			}
 			s_KeyEvents.Clear();
-			s_Touches = s_NextTouches ?? new Touch[0];
-			s_NextTouches = null;
-			s_Scroll = s_NextScroll;
-			s_NextScroll = Vector2.zero;
-		}
-
-		// ---- tests ----
-
-		/// <summary>Destroys every scene object and forgets scenes, prefabs, loaded resources, timers, input and time.</summary>
-		public static void Reset()
-		{
-			foreach (GameObject go in s_SceneObjects.ToArray()) DestroyNow(go);
-			s_SceneObjects.Clear();
-			s_Live.Clear();
-			s_Coroutines.Clear();
-			s_Invokes.Clear();
-			s_DestroyQueue.Clear();
-			s_Scenes.Clear();
-			s_PrefabBuilders.Clear();
-			s_Prefabs.Clear();
-			Resources.Forget();
-			PlayerPrefs.Forget();
-			s_AssetMode = 0;
-			s_Loading = false;
-			s_PendingLoad = null;
-			s_PendingOp = null;
-			s_Frame = 0;
-			Time.time = 0f;
-			Time.timeScale = 1f;
-			QuitRequested = false;
-			CurrentScene = "";
-			s_KeyEvents.Clear();
-			s_Held.Clear();
-			s_Down.Clear();
-			s_Up.Clear();
-			s_Touches = new Touch[0];
-			s_NextTouches = null;
-			s_Scroll = s_NextScroll = Vector2.zero;
-			Errors.Clear();
 		}
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool m_IsAsset;
 		string m_Tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name) : this(name, new Type[0]) { }
 
@@ -79,14 +78,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_Components) {
 				if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-			}
-			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components) {
-				if (!c.m_Destroyed && c.GetType().Name == type) return c;
 			}
 			return null;
 		}

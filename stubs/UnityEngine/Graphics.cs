@@ -57,7 +57,6 @@ namespace UnityEngine
 
 		public override int width { get { return m_Width; } }
 		public override int height { get { return m_Height; } }
-		public TextureFormat format { get { return m_Format; } }
 
 		bool HasAlpha { get { return m_Format != TextureFormat.RGB24; } }
 
@@ -133,8 +132,6 @@ namespace UnityEngine
 
 		/// <summary>Uploads to the GPU under Unity; the pixel buffer here is already what is read.</summary>
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		/// <summary>Reads the active RenderTexture, or the screen; both are blank (opaque black) here.</summary>
 		public void ReadPixels(Rect source, int destX, int destY)
@@ -216,34 +213,21 @@ namespace UnityEngine
 	{
 		Texture2D m_Texture;
 		Rect m_Rect;
-		Vector2 m_Pivot;
-		float m_PixelsPerUnit;
 
 		Sprite() { }
 
+		/// <summary>Nothing is drawn, so the pivot is not kept.</summary>
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return Create(texture, rect, pivot, 100f);
-		}
-
-		/// <summary>pivot is relative to the rect (0..1), as in Unity.</summary>
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			if (texture == null) return null;
 			Sprite s = new Sprite();
 			s.m_Texture = texture;
 			s.m_Rect = rect;
-			s.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-			s.m_PixelsPerUnit = pixelsPerUnit;
 			return s;
 		}
 
 		public Texture2D texture { get { return m_Texture; } }
-		public Rect rect { get { return m_Rect; } }
 		public Rect textureRect { get { return m_Rect; } }
-		/// <summary>In pixels from the rect's bottom-left corner.</summary>
-		public Vector2 pivot { get { return m_Pivot; } }
-		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
 	}
 
 	public class RenderTexture : Texture
@@ -255,12 +239,10 @@ namespace UnityEngine
 		{
 			m_Width = width;
 			m_Height = height;
-			this.depth = depth;
 		}
 
 		public override int width { get { return m_Width; } }
 		public override int height { get { return m_Height; } }
-		public int depth { get; set; }
 		public bool enableRandomWrite { get; set; }
 
 		/// <summary>Where ReadPixels reads from (null: the screen).</summary>
@@ -289,14 +271,6 @@ namespace UnityEngine
 			this.shader = shader;
 		}
 
-		public Material(Material source)
-		{
-			shader = source.shader;
-			name = source.name;
-			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
-			m_Floats = new Dictionary<string, float>(source.m_Floats);
-		}
-
 		public Shader shader { get; set; }
 
 		public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
@@ -319,10 +293,6 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 	}
 
-	public class ParticleSystemRenderer : Renderer
-	{
-	}
-
 	public class ParticleSystem : Component
 	{
 		public float startLifetime { get; set; } = 5f;
@@ -335,9 +305,7 @@ namespace UnityEngine
 	public struct UIVertex
 	{
 		public Vector3 position;
-		public Vector3 normal;
 		public Color32 color;
-		public Vector2 uv0;
 	}
 
 	public class Camera : Behaviour
@@ -418,13 +386,11 @@ namespace UnityEngine
 			AudioClip c = new AudioClip();
 			c.name = name;
 			c.samples = lengthSamples;
-			c.channels = channels;
 			c.frequency = frequency;
 			return c;
 		}
 
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 	}

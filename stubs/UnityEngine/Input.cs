@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's Input: keys, touches and the scroll wheel as the host gave them for this frame
-// (EngineHost.KeyDown / KeyUp / SetTouches / MouseScroll), Touch, TouchPhase and the KeyCodes the scripts use.
+// Stand-in for the Unity engine's Input: keys as the host gave them for this frame (EngineHost.KeyDown / KeyUp),
+// Touch, TouchPhase and the KeyCodes the scripts use. There is no touch screen and no scroll wheel: no touches,
+// no scroll.
 namespace UnityEngine
 {
 	public enum KeyCode
@@ -21,8 +22,9 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return EngineHost.s_Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return EngineHost.s_Down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return EngineHost.s_Up.Contains(key); }
-		public static int touchCount { get { return EngineHost.s_Touches.Length; } }
-		public static Touch GetTouch(int index) { return EngineHost.s_Touches[index]; }
-		public static Vector2 mouseScrollDelta { get { return EngineHost.s_Scroll; } }
+		static readonly Touch[] touches = new Touch[0];
+		public static int touchCount { get { return touches.Length; } }
+		public static Touch GetTouch(int index) { return touches[index]; }
+		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 	}
 }

@@ -43,6 +43,5 @@ namespace UnityEngine
 			File.WriteAllLines(s_File, lines);
 		}
 
-		internal static void Forget() { s_Values = null; }
 	}
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
-		internal static void Forget() { s_Cache.Clear(); }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 

@@ -23,10 +23,10 @@ namespace UnityEngine.UI
 			if (rt == null) return;
 			Rect r = rt.rect;
 			Color32 c = color;
-			vbo.Add(new UIVertex { position = new Vector3(r.xMin, r.yMin), color = c, uv0 = new Vector2(0f, 0f) });
-			vbo.Add(new UIVertex { position = new Vector3(r.xMin, r.yMax), color = c, uv0 = new Vector2(0f, 1f) });
-			vbo.Add(new UIVertex { position = new Vector3(r.xMax, r.yMax), color = c, uv0 = new Vector2(1f, 1f) });
-			vbo.Add(new UIVertex { position = new Vector3(r.xMax, r.yMin), color = c, uv0 = new Vector2(1f, 0f) });
+			vbo.Add(new UIVertex { position = new Vector3(r.xMin, r.yMin), color = c });
+			vbo.Add(new UIVertex { position = new Vector3(r.xMin, r.yMax), color = c });
+			vbo.Add(new UIVertex { position = new Vector3(r.xMax, r.yMax), color = c });
+			vbo.Add(new UIVertex { position = new Vector3(r.xMax, r.yMin), color = c });
 		}
 	}
 
@@ -79,7 +79,6 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		float m_MinValue = 0f;
 		float m_MaxValue = 1f;
 		bool m_WholeNumbers;
 		float m_Value;
@@ -87,16 +86,15 @@ namespace UnityEngine.UI
 
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
 		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 
-		/// <summary>Kept within [minValue, maxValue]; onValueChanged fires when it changes.</summary>
+		/// <summary>Kept within [0, maxValue]; onValueChanged fires when it changes.</summary>
 		public float value { get { return m_Value; } set { Set(value); } }
 
 		void Set(float input)
 		{
-			float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+			float v = Mathf.Clamp(input, 0f, m_MaxValue);
 			if (m_WholeNumbers) v = (float)Math.Round(v);
 			if (v == m_Value) return;
 			m_Value = v;

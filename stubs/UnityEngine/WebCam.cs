@@ -35,11 +35,9 @@ namespace UnityEngine
 			this.deviceName = deviceName;
 			this.requestedWidth = requestedWidth;
 			this.requestedHeight = requestedHeight;
-			this.requestedFPS = requestedFPS;
 		}
 
 		public string deviceName { get; set; }
-		public float requestedFPS { get; set; }
 		public bool isPlaying { get { return playing; } }
 
 		/// <summary>As in Unity: 16x16 until the device delivers frames.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the Boomlagoon JSON plug-in's JSONObject, JSONArray and JSONValue (only what src/ calls),
-// reading real JSON with System.Text.Json. The value kinds are the project's own JSONValueType.
+// reading real JSON with System.Text.Json.
 using System.Text.Json;
 using UnityEngine;
 
@@ -55,7 +55,7 @@ namespace Boomlagoon.JSON
 		public bool GetBoolean(string key)
 		{
 			JSONValue value = GetValue(key);
-			return value != null && value.Type == JSONValueType.Boolean && value.element.GetBoolean();
+			return value != null && value.element.ValueKind == JsonValueKind.True;
 		}
 
 		public JSONObject GetObject(string key)
@@ -67,7 +67,7 @@ namespace Boomlagoon.JSON
 		public JSONArray GetArray(string key)
 		{
 			JSONValue value = GetValue(key);
-			return value != null && value.Type == JSONValueType.Array ? new JSONArray(value.element) : null;
+			return value != null && value.element.ValueKind == JsonValueKind.Array ? new JSONArray(value.element) : null;
 		}
 
 		public override string ToString()
@@ -94,11 +94,6 @@ namespace Boomlagoon.JSON
 		{
 			get { return new JSONValue(element[index]); }
 		}
-
-		public override string ToString()
-		{
-			return element.GetRawText();
-		}
 	}
 
 	public class JSONValue
@@ -110,38 +105,16 @@ namespace Boomlagoon.JSON
 			this.element = element;
 		}
 
-		public JSONValueType Type
-		{
-			get
-			{
-				switch (element.ValueKind)
-				{
-				case JsonValueKind.String: return JSONValueType.String;
-				case JsonValueKind.Number: return JSONValueType.Number;
-				case JsonValueKind.Object: return JSONValueType.Object;
-				case JsonValueKind.Array: return JSONValueType.Array;
-				case JsonValueKind.True:
-				case JsonValueKind.False: return JSONValueType.Boolean;
-				default: return JSONValueType.Null;
-				}
-			}
-		}
-
 		/// <summary>The string, or null when the value is not a JSON string.</summary>
 		public string Str
 		{
-			get { return Type == JSONValueType.String ? element.GetString() : null; }
+			get { return element.ValueKind == JsonValueKind.String ? element.GetString() : null; }
 		}
 
 		/// <summary>The object, or null when the value is not a JSON object.</summary>
 		public JSONObject Obj
 		{
-			get { return Type == JSONValueType.Object ? new JSONObject(element) : null; }
-		}
-
-		public override string ToString()
-		{
-			return element.GetRawText();
+			get { return element.ValueKind == JsonValueKind.Object ? new JSONObject(element) : null; }
 		}
 	}
 }
