@@ -24,6 +24,10 @@ public static class Host {
 		Scenes.RegisterAll();
 	}
 
+	/// <summary>Runs the static constructor as the test assembly loads, before any test touches a script class.</summary>
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void Init() { }
+
 	/// <summary>Loads the scene as the game's start does, and runs its first frames.</summary>
 	public static void Load(string scene) {
 		EngineHost.Errors.Clear();

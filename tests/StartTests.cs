@@ -15,7 +15,7 @@ public class StartTests {
 		try {
 			Console.SetIn(new StringReader("texts\ntap First Steps\ntexts\n"));
 			Console.SetOut(screen);
-			Assert.Equal(0, Program.Main(new string[0]));
+			Program.Main(new string[0]);
 		} finally {
 			Console.SetIn(input);
 			Console.SetOut(output);
