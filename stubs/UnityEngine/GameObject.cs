@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool m_IsAsset;
 		string m_Tag = "Untagged";
 
-
 		public GameObject(string name) : this(name, new Type[0]) { }
 
 		public GameObject(string name, params Type[] components)

@@ -42,6 +42,5 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, int> kv in s_Values) lines.Add(kv.Key + "\t" + kv.Value);
 			File.WriteAllLines(s_File, lines);
 		}
-
 	}
 }
