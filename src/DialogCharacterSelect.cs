@@ -60,7 +60,7 @@ public class DialogCharacterSelect : MonoBehaviour
         }
         else
         {
-            OnSelected(DefaultPlayerName);
+            Play.Interface.setPlayer(DefaultPlayerName);
         }
     }
 

@@ -23,7 +23,6 @@ public class UserSetting
 			{
 				Load();
 			}
-			Load();
 			return _Instance;
 		}
 	}

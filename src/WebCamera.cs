@@ -92,12 +92,12 @@ public class WebCamera : MonoBehaviour
     }
 
     /// <summary>
-    /// Toggles between device 0 and device 1; each assignment runs the CameraIndex setter and
-    /// restarts the feed.
+    /// Toggles between device 0 and device 1 (stays on device 0 when it is the only one); each
+    /// assignment runs the CameraIndex setter and restarts the feed.
     /// </summary>
     public void SwitchCamera()
     {
-        if (CameraIndex == 0)
+        if (CameraIndex == 0 && WebCamTexture.devices.Length > 1)
         {
             CameraIndex = 1;
         }
@@ -188,6 +188,7 @@ public class WebCamera : MonoBehaviour
 
         // 書き出し
         File.WriteAllBytes(path, tex.EncodeToPNG());
+        Destroy(tex);
 
         loadpict();
     }

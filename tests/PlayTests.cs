@@ -98,6 +98,9 @@ public class PlayTests {
 	[Fact]
 	public void StartPresetStageFromItsDetailPanel() {
 		Host.Load("Menu");
+		Interface.setPlayer(null);
+		Host.Run("tap SelectPlayerA");	// the dialog waits off the screen, no start has handed it a callback yet
+		Assert.Equal(("Menu", "Player/playerA/Player"), (Application.loadedLevelName, Interface.player));
 		Host.Run("tap PlayButton", "tap StartButton", "tap SelectPlayerA", "frames 3");
 
 		Assert.Equal("play", Application.loadedLevelName);

@@ -42,7 +42,7 @@ public class WebCamTests {
 	public void TakeAPictureForThePlayerAndBothEnemies() {
 		foreach (string file in Faces) File.Delete(Path.Combine(Host.Save, file));
 		OpenWebCam();
-		Host.Run("tap Player", "tap Take Picture", "tap EnemyA", "tap Take Picture", "tap EnemyB", "tap Take Picture");
+		Host.Run("tap Player", "tap Switch Camera", "tap Take Picture", "tap EnemyA", "tap Take Picture", "tap EnemyB", "tap Take Picture");
 		foreach (string file in Faces) IsThePicture(Png(file));
 
 		Host.Run("tap Back", "tap TakePictureButton", "tap EnemyA");
@@ -88,6 +88,9 @@ public class WebCamTests {
 		Color color = Shared.PlayerColor;
 		Assert.Equal(0.6f, HSBColor.FromColor(color).h, 3);
 		Assert.Equal(color, UserSetting.Instance.PlayerColor);
+		UserSetting.Instance.PlayerColor = Color.gray;	// changed, not saved yet: the next read keeps it
+		Assert.Equal(Color.gray, UserSetting.Instance.PlayerColor);
+		UserSetting.Instance.PlayerColor = color;
 
 		Host.Run("tap Back", "tap PlayButton", "tap StartButton");
 		Assert.Equal(color, Host.Find("DialogCharacterSelect").GetComponent<DialogCharacterSelect>().CharacterImageOriginal.color);

@@ -1,6 +1,6 @@
 // The host's part: the "WebCam" scene as the scene file holds it - the live camera feed with WebCamera, the
 // character select (ToggleButtonGroup of the buttons "Player", "EnemyA", "EnemyB"), the saved picture's preview,
-// the two portraits, the player's colour slider, the take / delete / back buttons and the dialog
+// the two portraits, the player's colour slider, the take / switch camera / delete / back buttons and the dialog
 // "DialogDeletePicture" that WebCamera finds by name. The camera device is the engine's WebCamTexture.
 using UnityEngine;
 using UnityEngine.Events;
@@ -54,6 +54,7 @@ public static class WebCamScene {
 		webCamera.ColorSlider = slider;
 
 		EngineHost.AddPersistentListener(LabelButton(canvas, "ShutterButton", "Take Picture", -300, -200).onClick, webCamera.savepict);
+		EngineHost.AddPersistentListener(LabelButton(canvas, "SwitchCameraButton", "Switch Camera", -300, -260).onClick, webCamera.SwitchCamera);
 		EngineHost.AddPersistentListener(LabelButton(canvas, "DeleteButton", "Delete", 0, -200).onClick, webCamera.OnClickDeletePicture);
 		EngineHost.AddPersistentListener(LabelButton(canvas, "BackButton", "Back", -480, 260).onClick, webCamera.OnClickGameTitle);
 
