@@ -132,6 +132,8 @@ public class MapBlockScript : MonoBehaviour {
 
 	void OnDestroy () {
 		Destroy (cannonParts);
+		Destroy (propertyCircle);
+		Destroy (shotMark);
 	}
 
 	void changeProperty () {

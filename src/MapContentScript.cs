@@ -358,7 +358,7 @@ public class MapContentScript : MonoBehaviour {
 		}
 
 		// 編集可能マップ幅設定
-		nowMapEditGridWidth = EDIT_GRID_WIDTH * MAP_SCALERATE[nowScale];
+		nowMapEditGridWidth = (tbs.IsMenuOpen() ? EDIT_GRID_WIDTH_MENU : EDIT_GRID_WIDTH) * MAP_SCALERATE[nowScale];
 
 		// 編集可能マップ幅(Menu表示状態)設定
 		nowMapEditGridWidthMenu = EDIT_GRID_WIDTH_MENU * MAP_SCALERATE[nowScale];
@@ -397,6 +397,7 @@ public class MapContentScript : MonoBehaviour {
 
 		isMouseDown = true;
 
+		CancelInvoke("mapAutoScroll");
 		Invoke("mapAutoScroll", 0.5f);
 	}
 
@@ -878,7 +879,7 @@ public class MapContentScript : MonoBehaviour {
 
 			// マーカーを配置する
 			GameObject shotMark = (GameObject)Instantiate(shotMarkPrefab);
-			shotMark.transform.localScale = new Vector3(1f/nowScale,1f/nowScale,1);
+			shotMark.transform.localScale = new Vector3(MAP_GRID_DRAW_SCALE[nowScale],MAP_GRID_DRAW_SCALE[nowScale],1);
 			shotMark.transform.localPosition = new Vector3(mapBlock[ptx,pty].transform.localPosition.x,mapBlock[ptx,pty].gameObject.transform.localPosition.y,0);
 			shotMark.transform.SetParent(this.gameObject.transform,false);
 			shotMark.transform.SetSiblingIndex(9999);

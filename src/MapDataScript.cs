@@ -515,8 +515,8 @@ public class MapDataScript : MonoBehaviour {
         //範囲を一回り大きくする
         start_x -= 5;
         start_y -= 5;
-        int end_x = start_x + range_x + 5;
-        int end_y = start_y + range_y + 5;
+        int end_x = start_x + range_x + 10;
+        int end_y = start_y + range_y + 10;
         if (start_x < 0) {
             start_x = 0;
         }

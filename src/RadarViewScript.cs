@@ -303,6 +303,7 @@ public class RadarViewScript : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
     public void OnBeginDrag(PointerEventData ped) {
         lastPosition = ped.position;
+        System.Array.Clear(positionGaps, 0, positionGaps.Length);
         waitForPed = true;
         isMouseDown = true;
         dragCount = 0;

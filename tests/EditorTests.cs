@@ -100,6 +100,18 @@ public class EditorTests {
 		Assert.Equal((70 + 1, 6 + 273), Cell(8, 5));
 		Assert.Equal((0, 272), Cell(9, 5));
 		Assert.Equal(-700f, Host.Find("PropertyWindow").transform.localPosition.y, 1);
+
+		// the rotating mine's defaults: the second speed button reads "speed 4", stored as speed 4: (4-1)*16 + 0*4 + (4-1)
+		Host.Run("tap tab_7", "20", "tap parts_267", "tap mb_10x03", "40", "tap OKButton1", "60");
+		Assert.Equal((267 + 1, 51 + 273), Cell(10, 5));
+
+		// zoomed out, a mover near the view's right edge moves right 4 cells; a long press erases it and its move area
+		MapDataScript data = Host.Find("MapData").GetComponent<MapDataScript>();
+		Host.Run("tap ButtonScale", "5", "tap tab_6", "20", "tap parts_70", "tap mb_27x03", "40", "tap OKButton1", "60");
+		int x0 = View().baseX + 27, y0 = View().baseY + 3;
+		Assert.Equal(MapDataScript.PROPERTY_NO_MOVE_AREA, data.getPropertyData(x0 + 4, y0));
+		Host.Run("press mb_27x03 60", "10");
+		Assert.All(Enumerable.Range(x0, 5), x => Assert.Equal(-1, data.getPropertyData(x, y0)));
 		Host.NoErrors();
 	}
 
@@ -132,6 +144,11 @@ public class EditorTests {
 		Host.Run("tap ButtonScale", "5");
 		Assert.Equal(2, view.getNowScale());
 		Assert.Equal(0.5f, Host.Find("mb_00x00").transform.localScale.x);
+		// zoomed in and out again with the tool box open: the view is the box's 10 columns x 2 wide, up to the map's edge
+		Host.Run("tap ButtonMenu", "30", "tap ButtonScale", "5", "tap ButtonScale", "5", "press ButtonScrollRight 900");
+		Assert.Equal(60 - 20, view.baseX);
+		Assert.Equal(0f, Host.Find("ButtonScrollRight").GetComponent<UnityEngine.UI.Image>().color.a);
+		Host.Run("tap ButtonMenu", "40");
 
 		Host.Run("tap tab_3", "20");
 		Assert.NotNull(Host.Find("parts_40"));

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour (with the Unity 4 shortcuts, SendMessage,
-// Invoke and coroutines), SerializeField and SendMessageOptions. The messages themselves (Awake, Start, Update...)
+// Invoke, CancelInvoke and coroutines), SerializeField and SendMessageOptions. The messages themselves (Awake, Start, Update...)
 // are found by reflection and called by EngineHost.
 using System;
 using System.Collections;
@@ -62,6 +62,8 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time); }
+
+		public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine, null); }
 

@@ -310,6 +310,13 @@ namespace UnityEngine
 			s_Invokes.Add(new Invocation { owner = owner, method = method, due = Time.time + delay });
 		}
 
+		internal static void CancelInvoke(MonoBehaviour owner, string method)
+		{
+			foreach (Invocation inv in s_Invokes) {
+				if (inv.owner == owner && inv.method == method) inv.done = true;
+			}
+		}
+
 		static void RunInvokes()
 		{
 			foreach (Invocation inv in s_Invokes.ToArray()) {
