@@ -210,6 +210,17 @@ public class PlayTests {
 		Host.Run("frames 70", "put Player 8 3", "frames 10");
 		Assert.NotNull(GameObject.Find("Stage2Hint0(Clone)"));
 		Assert.Null(GameObject.Find("ButtonGiveup"));
+
+		// a hint window with an end button: it holds the input until the end, then gives it back for good
+		StartPreset("Stage1");
+		HintScript7_3 window = new GameObject("HintWithAnEndButton").AddComponent<HintScript7_3>();
+		window.warpPrefab = new GameObject("WarpPlate");
+		Host.Run("frames 2");
+		Assert.True(Globals.inputDisable);
+		window.onClickEnd();
+		Host.Run("frames 30");
+		Assert.Null(GameObject.Find("HintWithAnEndButton"));
+		Assert.False(Globals.inputDisable);
 		Host.NoErrors();
 	}
 

@@ -25,6 +25,7 @@ namespace Play
 			Interface.textureSS.ReadPixels (new Rect(0, 0, texture.width, texture.height), 0, 0);
 			Interface.textureSS.Apply();
 			RenderTexture.active = currentActiveRT;
+			Destroy(texture);
 			
 			gameObject.SetActive(false);
 		}

@@ -62,6 +62,10 @@ namespace Play
 		public void onClickStop()
 		{
 			Debug.Log("Stop");
+			if(!running)
+			{
+				return;
+			}
 			running = false;
 			this.timeTxt.text = String.Format("{0:f2}", this.timeCounter);
 			if(-0.3 < 10-this.timeCounter && 10-this.timeCounter < 0.3)

@@ -29,6 +29,7 @@ namespace Play
 			HDU.resumeButtons();
 
 			SoundManager.Instance.PlaySE((int)SoundManager.DataSE.startLine);
+			enabled = false;
 			Destroy(this.gameObject, 0.3f);
 
 			SoundManager.Instance.volume.BGM = 1f;

@@ -786,6 +786,10 @@ namespace Play
             // 取得したSSをTexture2Dへ変換
             case DEAD_PHASE.CONVERT_TEXTURE2D:
                 byte[] bytes = File.ReadAllBytes(ss_file_name);
+                if (Interface.textureSS != null)
+                {
+                    DestroyImmediate(Interface.textureSS);
+                }
                 Interface.textureSS = new Texture2D( Screen.width, Screen.height, TextureFormat.RGB24, false, false );
                 Interface.textureSS.LoadImage(bytes);
 
