@@ -243,6 +243,10 @@ public class ApiClient : MonoBehaviour
                     
                     if (OnSuccess != null) OnSuccess();
                 }
+                else
+                {
+                    DialogTransmitting.Hide();
+                }
             });
     }
 
@@ -276,6 +280,7 @@ public class ApiClient : MonoBehaviour
                 else
                 {
                     Debug.Log("login ng");
+                    DialogTransmitting.Hide();
                 }
 			});
 	}

@@ -37,6 +37,7 @@ public class ScrollItemView : MonoBehaviour
 		}
 		set
 		{
+			_Blightness = value;
 			var frameImage = GetComponent<Image>();
 			if(value == true){
 				MainThumbnail.color = Color.white;

@@ -6,6 +6,9 @@ using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Text.Json;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -253,6 +256,33 @@ public class MenuTests {
 		File.Delete(Path.Combine(Host.Keys, "StageAd"));
 		Start();
 		Host.Until(() => Host.Find("StageAd") == null, "the banner going away");
+		Host.NoErrors();
+	}
+
+	[Fact]
+	public void AFirstLoginTheServerRefuses_TheTransmittingDialogGoesAway() {
+		WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
+		builder.WebHost.UseUrls("http://127.0.0.1:0");
+		WebApplication refusing = builder.Build();	// answers every route with Success false
+		refusing.MapFallback(() => Results.Text("{\"Success\":false}", "application/json"));
+		refusing.StartAsync().Wait();
+		string auth = Path.Combine(Host.Save, "authinfo.xml"), server = EngineHost.ServerUrl;
+		byte[] saved = File.Exists(auth) ? File.ReadAllBytes(auth) : null;
+		ApiClient.AuthData user = ApiClient.authData;
+		try {
+			Start();
+			Host.Until(() => !Shown("DialogTransmitting"), "the start's login");
+			EngineHost.ServerUrl = refusing.Urls.First() + "/";
+			File.Delete(auth);	// a first run: the client asks for a new user
+			Host.Find("ApiClient").GetComponent<ApiClient>().Login();
+			Assert.True(Shown("DialogTransmitting"));
+			Host.Until(() => !Shown("DialogTransmitting"), "the dialog going away after the refusal");
+		} finally {
+			EngineHost.ServerUrl = server;
+			ApiClient.authData = user;
+			if (saved != null) File.WriteAllBytes(auth, saved);
+			refusing.StopAsync().Wait();
+		}
 		Host.NoErrors();
 	}
 }
