@@ -1,4 +1,4 @@
-// The stage editor's jobs (issue 5), each from its start (EventHandler.OnClickEditCurrentStage on a slot) through
+// The stage editor's jobs, each from its start (EventHandler.OnClickEditCurrentStage on a slot) through
 // typed lines on the example's "editor" scene, reading what the game wrote: the slot's map.bytes, meta.xml and
 // thumbnail.png, and the PlayerPrefs file.
 using System;

@@ -1,4 +1,4 @@
-// The menu's jobs (issue "Menu jobs"), each through typed taps on the example's Menu scene, with the in-process
+// The menu's jobs, each through typed taps on the example's Menu scene, with the in-process
 // game server stand-in of Host. Stages of "another user" are put on the server through its own routes.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 3, "Play a stage": one test per job, through the Menu, editor, play and GameOver scenes of the example,
+// Playing a stage: one test per job, through the Menu, editor, play and GameOver scenes of the example,
 // then the rules of SceneController and Interface the jobs rest on. The engine stand-in has no physics: the
 // player is moved with the typed line "put Player x y" (a cell) and the play scene's Contacts sends the contacts.
 using System;

@@ -1,4 +1,4 @@
-// The start (issue "Build and start"): the example's program opens the cover panel with the preset stages listed,
+// The start: the example's program opens the cover panel with the preset stages listed,
 // and a typed tap on a preset opens its detail panel with the stage's title.
 using System;
 using System.IO;

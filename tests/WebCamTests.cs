@@ -1,4 +1,4 @@
-// The face pictures and the player's colour (issue 6), each from the menu's picture button through typed lines
+// The face pictures and the player's colour, each from the menu's picture button through typed lines
 // on the example's "WebCam" scene, reading what the game wrote: PlayerFace.png, EnemyFaceA.png, EnemyFaceB.png
 // and usersetting.xml.
 using System.IO;
