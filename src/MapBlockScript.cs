@@ -64,7 +64,7 @@ public class MapBlockScript : MonoBehaviour {
 			switch (partsNo) {
 				default:
 					partsImageImageClass.color = new Color (1f, 1f, 1f, 1f);
-					partsImageImageClass.sprite = GetSprite (0, "StageBlock_" + partsNo);
+					partsImageImageClass.sprite = GetSprite (PartsContentScript.SPRITE_2DTILED, "StageBlock_" + partsNo);
 					break;
 				case 0:
 					partsImage.SetActive (false);
@@ -79,7 +79,7 @@ public class MapBlockScript : MonoBehaviour {
 					break;
 				case 505:
 					partsImageImageClass.color = new Color (1f, 1f, 1f, 1f);
-					partsImageImageClass.sprite = GetSprite (1, "BlockPalette2_01");
+					partsImageImageClass.sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "BlockPalette2_01");
 					break;
 
 			}
@@ -152,9 +152,9 @@ public class MapBlockScript : MonoBehaviour {
 
 		}
 		if (propertyNo != -1) {
-			int tmpHeight;
-			int tmpWidth;
-			int tmpStartHeight;
+			int rotateSpeed;
+			int rotateDirection;
+			int circleDiameter;
 			switch (partsNo) {
 				default:
 					break;
@@ -172,16 +172,16 @@ public class MapBlockScript : MonoBehaviour {
 					Image propertyIconImage = propertyIcon.GetComponent<Image> ();
 					switch (propertyNo) {
 						case 64:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_time1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_time1");
 							break;
 						case 65:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_time2");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_time2");
 							break;
 						case 66:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_time3");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_time3");
 							break;
 						case 67:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_time4");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_time4");
 							break;
 						default:
 							break;
@@ -203,16 +203,16 @@ public class MapBlockScript : MonoBehaviour {
 					propertyIconImage = propertyIcon.GetComponent<Image> ();
 					switch (propertyNo) {
 						case 64:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right1");
 							break;
 						case 65:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right2");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right2");
 							break;
 						case 66:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right3");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right3");
 							break;
 						case 67:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right4");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right4");
 							break;
 						default:
 							break;
@@ -223,16 +223,16 @@ public class MapBlockScript : MonoBehaviour {
 					propertyIconImage = propertyIcon.GetComponent<Image> ();
 					switch (propertyNo) {
 						case 64:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_left1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left1");
 							break;
 						case 65:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_left2");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left2");
 							break;
 						case 66:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_left3");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left3");
 							break;
 						case 67:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_left4");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left4");
 							break;
 						default:
 							break;
@@ -245,35 +245,35 @@ public class MapBlockScript : MonoBehaviour {
 					switch (propertyNo) {
 						case 68:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, 60f)	);
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_left1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left1");
 							break;
 						case 69:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, 30f)	);
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_left1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left1");
 							break;
 						case 71:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, -60f)	);
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right1");
 							break;
 						case 70:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, -30f)	);
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right1");
 							break;
 						case 72:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, 60f)	);
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_left4");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left4");
 							break;
 						case 73:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, 30f)	);
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_left4");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left4");
 							break;
 						case 75:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, -60f)	);
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right4");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right4");
 							break;
 						case 74:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, -30f)	);
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right4");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right4");
 							break;
 						default:
 							break;
@@ -281,31 +281,31 @@ public class MapBlockScript : MonoBehaviour {
 					break;
 				case 267:
 					propertyIcon.SetActive (true);
-					tmpWidth = (int)propertyNo % 16 / 4;
-					tmpHeight = (int)propertyNo / 16;
-					tmpStartHeight = ((int)propertyNo % 16 % 4 + 2) * 2 + 1;
-					propertyCircle.transform.localScale = new Vector3 (tmpStartHeight / 11f * this.gameObject.transform.localScale.x, tmpStartHeight / 11f * this.gameObject.transform.localScale.y, 1f);
+					rotateDirection = propertyNo % 16 / 4;
+					rotateSpeed = propertyNo / 16;
+					circleDiameter = (propertyNo % 16 % 4 + 2) * 2 + 1;
+					propertyCircle.transform.localScale = new Vector3 (circleDiameter / 11f * this.gameObject.transform.localScale.x, circleDiameter / 11f * this.gameObject.transform.localScale.y, 1f);
 					propertyIconImage = propertyIcon.GetComponent<Image>();
-					switch (tmpWidth) {
+					switch (rotateDirection) {
 						case 0:
-							switch (tmpHeight) {
+							switch (rotateSpeed) {
 								case 0:
-									propertyIconImage.sprite = GetSprite (2, "Images/block_property_rotate_right1");
+									propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_rotate_right1");
 									break;
 								case 1:
-									propertyIconImage.sprite = GetSprite (2, "Images/block_property_rotate_right2");
+									propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_rotate_right2");
 									break;
 								default:
 									break;
 							}
 							break;
 						case 1:
-							switch (tmpHeight) {
+							switch (rotateSpeed) {
 								case 0:
-									propertyIconImage.sprite = GetSprite (2, "Images/block_property_rotate_left1");
+									propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_rotate_left1");
 									break;
 								case 1:
-									propertyIconImage.sprite = GetSprite (2, "Images/block_property_rotate_left2");
+									propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_rotate_left2");
 									break;
 								default:
 									break;
@@ -332,13 +332,13 @@ public class MapBlockScript : MonoBehaviour {
 					propertyIconImage = propertyIcon.GetComponent<Image>();
 					switch (propertyNo) {
 						case 12:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_left1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left1");
 							break;
 						case 4:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right1");
 							break;
 						case 0:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_both");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_both");
 							break;
 						default:
 							break;
@@ -350,10 +350,10 @@ public class MapBlockScript : MonoBehaviour {
 					propertyIconImage = propertyIcon.GetComponent<Image>();
 					switch (propertyNo) {
 						case 0:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right1");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right1");
 							break;
 						case 48:
-							propertyIconImage.sprite = GetSprite (2, "Images/block_property_right4");
+							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right4");
 							break;
 						default:
 							break;
@@ -459,7 +459,6 @@ public class MapBlockScript : MonoBehaviour {
     }
 
 	public Sprite GetSprite (int kind, string spriteName) {
-		Sprite tmpSprite = (Sprite)pcs.spriteHash [kind] [spriteName];
 		return (Sprite)pcs.spriteHash [kind] [spriteName];
 	}
 }

@@ -483,8 +483,8 @@ public class MapDataScript : MonoBehaviour {
             //初期化配置
             for (int x = 0; x < width; x++) {
                 for (int y = 0; y < height; y++) {
-                    mapData[y * width + x] = 0;
-                    mapDataForEditor[y * width + x] = 0;
+                    mapData[y * width + x] = PARTS_NO_NULL;
+                    mapDataForEditor[y * width + x] = PARTS_NO_NULL;
 
                     propertyData[y * width + x] = PROPERTY_NO_NULL;
                     propertyDataForEditor[y * width + x] = PROPERTY_NO_NULL;
@@ -533,8 +533,8 @@ public class MapDataScript : MonoBehaviour {
         //自動で作るパーツ（移動範囲、射撃場、配置禁止だけは消去する）
         for (int x = start_x; x < end_x; x++) {
             for (int y = start_y; y < end_y; y++) {
-                short partsNo = propertyDataForEditor[y * width + x];
-                switch (partsNo) {
+                short propertyNo = propertyDataForEditor[y * width + x];
+                switch (propertyNo) {
                     case PROPERTY_NO_MOVE_AREA:
                     case PROPERTY_NO_CANT_SET:
                         propertyDataForEditor[y * width + x] = PROPERTY_NO_NULL;
@@ -594,8 +594,8 @@ public class MapDataScript : MonoBehaviour {
     private void makePartsLayer() {
         for (int x = 0; x < width; x++) {
             for (int y = 0; y < height; y++) {
-                short tmp = mapDataForEditor[y * width + x];
-                switch (tmp) {
+                short partsNo = mapDataForEditor[y * width + x];
+                switch (partsNo) {
                     case PARTS_NO_CANNON_DOWNMIDDLE:
                         mapDataForEditor[(y + 1) * width + x] = PARTS_NO_CANNON_UPMIDDLE;
                         mapDataForEditor[(y + 1) * width + (x + 1)] = PARTS_NO_CANNON_UPRIGHT;
@@ -698,7 +698,7 @@ public class MapDataScript : MonoBehaviour {
     }
 
     public bool needProperty(short partsNo) {
-        bool tmpBool = false;
+        bool needsProperty = false;
         switch (partsNo) {
             case PARTS_NO_BREAK:
             case PARTS_NO_BREAK2:
@@ -731,9 +731,9 @@ public class MapDataScript : MonoBehaviour {
             case PARTS_NO_MONSTER_LION:
             case PARTS_NO_MONSTER_CLOUD:
             case PARTS_NO_MOVE_MINE:
-                tmpBool = true;
+                needsProperty = true;
                 break;
         }
-        return tmpBool;
+        return needsProperty;
     }
 }

@@ -70,10 +70,10 @@ public class PartsBlockScript : MonoBehaviour {
 		}
 
 		if(tabContentObj.GetComponent<TabContentScript>().getSelectedTabNo() == 0){
-			int i = partsContentObj.GetComponent<PartsContentScript>().getTabNoFromPartsNo(partsNo);
-			if(i != -1 && !toolbar){
+			int tabNo = partsContentObj.GetComponent<PartsContentScript>().getTabNoFromPartsNo(partsNo);
+			if(tabNo != -1 && !toolbar){
 				tabMakerObj.SetActive(true);
-				tabMakerObj.GetComponent<Image>().sprite = GetSprite(PartsContentScript.SPRITE_PALETTE, "BlockPalette1_" + i.ToString("00"));
+				tabMakerObj.GetComponent<Image>().sprite = GetSprite(PartsContentScript.SPRITE_PALETTE, "BlockPalette1_" + tabNo.ToString("00"));
 			}
 		}
 

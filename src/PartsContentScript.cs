@@ -95,10 +95,10 @@ public class PartsContentScript : MonoBehaviour {
 
         for (int i = 0; i < PARTS_SPRITE_DIR.Length; i++)
         {
-            Sprite[] objImg = Resources.LoadAll<Sprite>(PARTS_SPRITE_DIR[i]);
-            for (int j = 0; j < objImg.Length; j++)
+            Sprite[] sprites = Resources.LoadAll<Sprite>(PARTS_SPRITE_DIR[i]);
+            for (int j = 0; j < sprites.Length; j++)
             {
-                spriteHash[i].Add(objImg[j].name, objImg[j]);
+                spriteHash[i].Add(sprites[j].name, sprites[j]);
             }
         }
 
@@ -155,17 +155,17 @@ public class PartsContentScript : MonoBehaviour {
     }
 
     //ツールバーがセレクトされた
-    public void setPartsAsSelectedToolBar(PartsBlockScript obj){
-        short partsNo = (short)obj.partsNo;
+    public void setPartsAsSelectedToolBar(PartsBlockScript pbs){
+        short partsNo = (short)pbs.partsNo;
         prePartsDeselect(preX, preY, selectedPartsNo);
         if(tbs == null){tbs = toolBarObject.GetComponent<ToolBarScript>();}
-        tbs.disableSelectedHistoryButtonMaker(obj.partsNo);
+        tbs.disableSelectedHistoryButtonMaker(pbs.partsNo);
 
-        int tabNo = getTabNoFromPartsNo(obj.partsNo);
+        int tabNo = getTabNoFromPartsNo(pbs.partsNo);
         int selectTab = tabContentObj.GetComponent<TabContentScript>().getSelectedTabNo();
         bool useFlg = false;
 
-        if(obj.partsNo == 0){tabNo = 0;}
+        if(pbs.partsNo == 0){tabNo = 0;}
 
         if (tabNo == selectTab || selectTab == 0) //タブが一致していれば処理(あとは最近使ったブロックタブのために 暫定
         {
@@ -193,7 +193,7 @@ public class PartsContentScript : MonoBehaviour {
         {
             partsNo = 98;
         }
-        obj.partsSelectToolBar();
+        pbs.partsSelectToolBar();
         selectedPartsNo = partsNo;
     }
         
@@ -271,10 +271,10 @@ public class PartsContentScript : MonoBehaviour {
         historyBorder.SetActive(false);
         if(tab == 0){
             for (int i = 0; i < HISTORY_MAX; i++) {
-                int y = (int)(i / 4) + 1;
-                int x = (int)(i % 4);
+                int y = i / 4 + 1;
+                int x = i % 4;
                 if(y < partsNoSet.GetLength(1) && x < partsNoSet.GetLength(2)){
-                    partsNoSet[0, (int)(i / 4) + 1, (int)(i % 4)] = partsHistory[i];
+                    partsNoSet[0, i / 4 + 1, i % 4] = partsHistory[i];
                 }
             }
             historyBorder.SetActive(true);
@@ -360,10 +360,10 @@ public class PartsContentScript : MonoBehaviour {
     }
 
     public int getTabNoFromPartsNo(int partsNo){
-        for(int tmpNo = 1; tmpNo < partsNoSet.GetLength(0); tmpNo++){
+        for(int tabNo = 1; tabNo < partsNoSet.GetLength(0); tabNo++){
             for (int y = 0; y < partsNoSet.GetLength(1); y++) {
                 for (int x = 0; x < partsNoSet.GetLength(2); x++) {
-                    if(partsNoSet[tmpNo, y, x] == partsNo){return tmpNo;}
+                    if(partsNoSet[tabNo, y, x] == partsNo){return tabNo;}
                 }
             }
         }

@@ -135,17 +135,17 @@ public class PropatyWindowScript : MonoBehaviour
 			lengthKind = 0;
 			break;
 		case 267:
-			directionIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_direction");
-			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_rt_rclc");
-			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_rt_cclc");
-			timeIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_lebgth");
-			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_b_3");
-			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_b_4");
-			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_b_5");
-			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (1, "prpt_b_6");
-			lengthIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_spd");
-			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_1");
-			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_4");
+			directionIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_direction");
+			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_rt_rclc");
+			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_rt_cclc");
+			timeIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_lebgth");
+			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_b_3");
+			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_b_4");
+			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_b_5");
+			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_b_6");
+			lengthIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_spd");
+			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_1");
+			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_4");
 			directionKind = 2;
 			timeKind = 4;
 			lengthKind = 2;
@@ -156,44 +156,44 @@ public class PropatyWindowScript : MonoBehaviour
 		case 258:
 		case 259:
 		case 268:
-			directionIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_direction");
-			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_left");
-			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_right");
-			lengthIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_spd");
-			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_1");
-			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_4");
+			directionIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_direction");
+			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_left");
+			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_right");
+			lengthIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_spd");
+			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_1");
+			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_4");
 			directionKind = 1;
 			lengthKind = 2;
 			openWindow (6);
 			break;
 		case 265:
-			directionIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_direction");
-			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_up");
-			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_right");
-			directionTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_dwn");
-			directionTextObj [3].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_left");
-			lengthIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_spd");
-			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_1");
-			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_4");
+			directionIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_direction");
+			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_up");
+			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_right");
+			directionTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_dwn");
+			directionTextObj [3].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_left");
+			lengthIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_spd");
+			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_1");
+			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_4");
 			directionKind = 4;
 			lengthKind = 2;
 			openWindow (7);
 			break;
 		case 79:
-			timeIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_spd");
-			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_1");
-			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_2");
-			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_3");
-			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_4");
+			timeIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_spd");
+			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_1");
+			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_2");
+			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_3");
+			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_4");
 			timeKind = 2;
 			openWindow (2);
 			break;
 		case 80:
-			timeIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_spd");
-			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_1");
-			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_2");
-			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_3");
-			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_4");
+			timeIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_spd");
+			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_1");
+			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_2");
+			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_3");
+			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_4");
 			timeKind = 2;
 			openWindow (2);
 			break;
@@ -207,23 +207,23 @@ public class PropatyWindowScript : MonoBehaviour
 		case 62:
 		case 63:
 		case 64:
-			timeIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_time");
-			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_2ss");
-			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_5ss");
-			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_1s");
-			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (1, "prpt_2s");
+			timeIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_time");
+			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_2ss");
+			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_5ss");
+			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_1s");
+			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_2s");
 			timeKind = 4;
 			openWindow (2);
 			break;
 		case 83:
-			directionIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_ang");
-			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_angl_120");
-			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_angl_150");
-			directionTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_angl_30");
-			directionTextObj [3].GetComponent<Image> ().sprite = GetSprite (1, "prpt_angl_60");
-			timeIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_lebgth");
-			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_1");
-			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_4");
+			directionIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_ang");
+			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_angl_120");
+			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_angl_150");
+			directionTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_angl_30");
+			directionTextObj [3].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_angl_60");
+			timeIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_lebgth");
+			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_1");
+			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_4");
 			directionKind = 2;
 			timeKind = 1;
 			openWindow (1);
@@ -236,21 +236,21 @@ public class PropatyWindowScript : MonoBehaviour
 		case 75:
 		case 76:
 		case 119:
-			directionIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_direction");
-			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_up");
-			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_right");
-			directionTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_dwn");
-			directionTextObj [3].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_left");
-			timeIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_lebgth");
-			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_b_1");
-			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_b_2");
-			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_b_3");
-			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (1, "prpt_b_4");
-			lengthIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_spd");
-			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_1");
-			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_2");
-			lengthTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_3");
-			lengthTextObj [3].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_4");
+			directionIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_direction");
+			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_up");
+			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_right");
+			directionTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_dwn");
+			directionTextObj [3].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_left");
+			timeIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_lebgth");
+			timeTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_b_1");
+			timeTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_b_2");
+			timeTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_b_3");
+			timeTextObj [3].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_b_4");
+			lengthIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_spd");
+			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_1");
+			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_2");
+			lengthTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_3");
+			lengthTextObj [3].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_4");
 			directionKind = 2;
 			timeKind = 4;
 			lengthKind = 2;
@@ -258,17 +258,17 @@ public class PropatyWindowScript : MonoBehaviour
 			break;
 		case 263:
 		case 269:
-			lengthIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_spd");
-			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_1");
-			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_spd_4");
+			lengthIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_spd");
+			lengthTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_1");
+			lengthTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_spd_4");
 			lengthKind = 1;
 			openWindow (8);
 			break;
 		case 261:
-			directionIcon.GetComponent<Image> ().sprite = GetSprite (1, "icon_direction");
-			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_left");
-			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_right");
-			directionTextObj [2].GetComponent<Image> ().sprite = GetSprite (1, "prpt_drct_both");
+			directionIcon.GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "icon_direction");
+			directionTextObj [0].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_left");
+			directionTextObj [1].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_right");
+			directionTextObj [2].GetComponent<Image> ().sprite = GetSprite (PartsContentScript.SPRITE_PALETTE, "prpt_drct_both");
 			directionKind = 1;
 			openWindow (5);
 			break;
@@ -640,7 +640,6 @@ public class PropatyWindowScript : MonoBehaviour
 		if (pcs.spriteHash [kind] [spriteName] == null) {
 			Debug.Log ("NULL:" + kind + "/" + spriteName);
 		}
-		Sprite s = (Sprite)pcs.spriteHash [kind] [spriteName];
-		return s;
+		return (Sprite)pcs.spriteHash [kind] [spriteName];
 	}
 }

@@ -138,7 +138,7 @@ public class ToolBarScript : MonoBehaviour {
 			rt=(RectTransform)pcb.transform;
 			// Slots stack 69 apart starting at y -70: slot 0 at -70, slot 1 at -139, slot 2 at
 			// -208.
-			rt.anchoredPosition=new Vector2(HISTORYBUTTON_X_DISABLE,(float)(i*(-69)-70));
+			rt.anchoredPosition=new Vector2(HISTORYBUTTON_X_DISABLE,i*(-69)-70);
 			pcb.toolbar=true;
 
 
@@ -164,7 +164,7 @@ public class ToolBarScript : MonoBehaviour {
 		mcs=mapContentObject.GetComponent<MapContentScript>();
 		mcs.changeScrollMode (isScroll);
 		// Convert.ToInt32 maps false to 0 and true to 1, so put mode shows toolbar_scroll2put.
-		scrollButtonObject.GetComponent<Image>().sprite=GetSprite(1,menuScrollSpriteName[Convert.ToInt32(isScroll)]);
+		scrollButtonObject.GetComponent<Image>().sprite=GetSprite(PartsContentScript.SPRITE_PALETTE,menuScrollSpriteName[Convert.ToInt32(isScroll)]);
 	}
 
 	/// <summary>
@@ -175,7 +175,7 @@ public class ToolBarScript : MonoBehaviour {
 		MapContentScript mcs;
 		mcs=mapContentObject.GetComponent<MapContentScript>();
 		mcs.changeScrollMode (isScroll);
-		scrollButtonObject.GetComponent<Image>().sprite=GetSprite(1,menuScrollSpriteName[Convert.ToInt32(isScroll)]);
+		scrollButtonObject.GetComponent<Image>().sprite=GetSprite(PartsContentScript.SPRITE_PALETTE,menuScrollSpriteName[Convert.ToInt32(isScroll)]);
 	}
 
 	public void ClickScale(){
@@ -189,7 +189,7 @@ public class ToolBarScript : MonoBehaviour {
 	/// nowScale runs from 1 to 3; scale 1 shows toolbar_scaleto2.
 	/// </summary>
 	public void scaleIconChange(int nowScale){
-		scaleButtonObject.GetComponent<Image>().sprite=GetSprite(1,scaleButtonSpriteName[nowScale-1]);
+		scaleButtonObject.GetComponent<Image>().sprite=GetSprite(PartsContentScript.SPRITE_PALETTE,scaleButtonSpriteName[nowScale-1]);
 	}
 
 	public void ClickMenu(){
@@ -217,7 +217,7 @@ public class ToolBarScript : MonoBehaviour {
 			rt.anchoredPosition=new Vector2(TOOLMASK_X,rt.anchoredPosition.y);
 
 			// The OPEN index holds toolbar_close, so an open menu shows the close image.
-			menuButtonObject.GetComponent<Image>().sprite=GetSprite(1,menuButtonSpriteName[(int)MENUBUTTONSPRITE.OPEN]);
+			menuButtonObject.GetComponent<Image>().sprite=GetSprite(PartsContentScript.SPRITE_PALETTE,menuButtonSpriteName[(int)MENUBUTTONSPRITE.OPEN]);
 			iTween.MoveTo(toolBoxGameObject, iTween.Hash("islocal", true, "x", TOOLBOX_X, "y", 0f, "time", MENUOPEN_TIME, "easetype", iTween.EaseType.linear));
 
 			// The tool box and the map view move over the same MENUOPEN_TIME so they stay in step.
@@ -229,7 +229,7 @@ public class ToolBarScript : MonoBehaviour {
 				rvs.switchRadarArea();
 			}
 
-			menuButtonObject.GetComponent<Image>().sprite=GetSprite(1,menuButtonSpriteName[(int)MENUBUTTONSPRITE.CLOSE]);
+			menuButtonObject.GetComponent<Image>().sprite=GetSprite(PartsContentScript.SPRITE_PALETTE,menuButtonSpriteName[(int)MENUBUTTONSPRITE.CLOSE]);
 
 			// The mask is moved away only when this tween completes, so the tool box stays visible
 			// while it slides out.
@@ -253,7 +253,7 @@ public class ToolBarScript : MonoBehaviour {
 	/// </summary>
 	public void setHistory(short[] tabhistory){
 		RectTransform rt;
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < HISTORYBUTTON_MAX; i++) {
 			rt = (RectTransform)historyButton[i].transform;
 			if (tabhistory[i] != -1) {
 				historyButton [i].GetComponent<PartsBlockScript> ().setPartsNo (tabhistory[i]);
@@ -265,7 +265,7 @@ public class ToolBarScript : MonoBehaviour {
 	}
 
 	public void saveHistory(){
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < HISTORYBUTTON_MAX; i++) {
 			PartsBlockScript pcb= historyButton[i].GetComponent<PartsBlockScript>();
 			PlayerPrefs.SetInt("ToolBarScript_historydataNo_"+i,pcb.partsNo);
 			Debug.Log("saveHistory["+i+"]="+ pcb.partsNo);
@@ -289,7 +289,7 @@ public class ToolBarScript : MonoBehaviour {
 
 	public bool existHistory(short no){
 		no = changePartsNumber (no);
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < HISTORYBUTTON_MAX; i++) {
 			if(historyButton [i].GetComponent<PartsBlockScript> ().partsNo == no){
 				return true;
 			}
@@ -310,7 +310,7 @@ public class ToolBarScript : MonoBehaviour {
 
 		no=changePartsNumber(no);
 
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < HISTORYBUTTON_MAX; i++) {
 			PartsBlockScript pcb =historyButton [i].GetComponent<PartsBlockScript> ();
 			if( pcb.partsNo == no){
 				pcb.partsSelectToolBar ();
@@ -324,7 +324,7 @@ public class ToolBarScript : MonoBehaviour {
 	/// slots are skipped. The delete button is always deselected.
 	/// </summary>
 	public void disableSelectedHistoryButtonMaker(int no=-1){
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < HISTORYBUTTON_MAX; i++) {
 			PartsBlockScript pcb = historyButton [i].GetComponent<PartsBlockScript> ();
 			if (pcb.partsNo != no) {
 				pcb.partsDeselect ();
@@ -336,12 +336,10 @@ public class ToolBarScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// kind picks the table in pcs.spriteHash; this toolbar always passes 1.
+	/// kind picks the table in pcs.spriteHash; this toolbar always passes SPRITE_PALETTE.
 	/// </summary>
 	public Sprite GetSprite(int kind,string spriteName)
 	{
-		Sprite sprite;
-		sprite=(Sprite)pcs.spriteHash[kind][spriteName];
 		return (Sprite)pcs.spriteHash[kind][spriteName];
 	}
 }
