@@ -376,9 +376,9 @@ public class ApiClient : MonoBehaviour
         {
             if(DummyTimeCount > 0f)
             {
-                var temp = DummyTimeCount;
+                var remainingWait = DummyTimeCount;
                 DummyTimeCount = 0f;
-                yield return new WaitForSeconds(temp);
+                yield return new WaitForSeconds(remainingWait);
             }
 
             if (string.IsNullOrEmpty(www.error))

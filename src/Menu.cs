@@ -229,20 +229,20 @@ public class Menu : MonoBehaviour {
 		
 		string stageName = string.Empty;
 		#region Check medal
-		bool ClearTime = false;
-		bool StarCount = false;
-		bool RetryCount = false;
+		bool ClearTimeMedal = false;
+		bool StarCountMedal = false;
+		bool RetryCountMedal = false;
 		
 		
 		if (isPreset) {
 			// if PresetStage
 			CSVReader.CSVRecord stageInfo = GameData.csvPresetStage.GetRecord(PlayingStageID);
 			
-			ClearTime = int.Parse(stageInfo ["ClearTime"]) >= Play.Interface.getTime();
-			StarCount = int.Parse(stageInfo ["StarCount"]) == Play.Interface.getCoin();
-			RetryCount = Play.Interface.getMiss() == 0;
+			ClearTimeMedal = int.Parse(stageInfo ["ClearTime"]) >= Play.Interface.getTime();
+			StarCountMedal = int.Parse(stageInfo ["StarCount"]) == Play.Interface.getCoin();
+			RetryCountMedal = Play.Interface.getMiss() == 0;
 			
-			Compo.MyScore.SetScore(PlayingStageID, Play.Interface.getTime(), Play.Interface.getCoin(), Play.Interface.getMiss(), ClearTime, StarCount, RetryCount);
+			Compo.MyScore.SetScore(PlayingStageID, Play.Interface.getTime(), Play.Interface.getCoin(), Play.Interface.getMiss(), ClearTimeMedal, StarCountMedal, RetryCountMedal);
 			if (Application.systemLanguage == SystemLanguage.Japanese) {
 				stageName = stageInfo ["JapaneseTitle"];
 			} else {
@@ -259,7 +259,7 @@ public class Menu : MonoBehaviour {
 		ResultPanel.Show(Play.Interface.getTime(), Play.Interface.getCoin(), PlayingStageStarCount, Play.Interface.getMiss());
 		
 		if (isPreset) {
-			ResultPanel.ShowMedal(stageName, ClearTime, StarCount, RetryCount);
+			ResultPanel.ShowMedal(stageName, ClearTimeMedal, StarCountMedal, RetryCountMedal);
 		}
 		
 	}
@@ -294,12 +294,12 @@ public class Menu : MonoBehaviour {
 						RawImage webCamNoEntry = GameObject.Find("WebCamNoEntry").GetComponent<RawImage>();    // 画面外なら表示されていないので参照不可
 						Image webCamTakePictureButton = GameObject.Find("TakePictureButton").GetComponent<Image>();    // 画面外なら表示されていないので参照不可
 						Text webCamTakePictureButtonText = GameObject.Find("TakePictureButtonText").GetComponent<Text>();    // 画面外なら表示されていないので参照不可
-						Button webCamNoEntryButton = GameObject.Find("TakePictureButton").GetComponent<Button>();    // 画面外なら表示されていないので参照不可
+						Button takePictureButton = GameObject.Find("TakePictureButton").GetComponent<Button>();    // 画面外なら表示されていないので参照不可
                     if (WebCamTexture.devices.Length > 0) 
                     { 
                             webCamNoEntry.enabled = false;
 							webCamNoEntry.color = Color.white;
-							webCamNoEntryButton.enabled = true;
+							takePictureButton.enabled = true;
 							webCamTakePictureButtonText.color = Color.white;
 							webCamTakePictureButton.color = Color.white;
                            
@@ -308,7 +308,7 @@ public class Menu : MonoBehaviour {
                     {
 							webCamNoEntry.enabled = true;
 							webCamNoEntry.color = Color.gray;
-							webCamNoEntryButton.enabled = false;
+							takePictureButton.enabled = false;
 							webCamTakePictureButtonText.color = Color.gray;
 							webCamTakePictureButton.color = Color.gray;
                     }
@@ -385,8 +385,6 @@ public class Menu : MonoBehaviour {
 
 		PlayingStageStarCount = meta.StarCount;
 
-		string baseDir = OtherUserStage.CachePath;
-		string mapfile = string.Format("{0}/{1}/map.bytes", baseDir, StageID);
 		
 		CurrentScene = SceneStatus.SCENE_PLAYER_PUBLIC;
 		

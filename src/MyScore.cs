@@ -108,11 +108,7 @@ public class MyScore : MonoBehaviour {
 	public static string ClearTimeFormat(int second) {
 		System.TimeSpan Time = System.TimeSpan.FromSeconds( second );
 		
-		string formedString = string.Empty;
-		
-		formedString = string.Format("{0:d2}:{1:d2}:{2:d2}", Time.Hours, Time.Minutes, Time.Seconds);
-		
-		return formedString;
+		return string.Format("{0:d2}:{1:d2}:{2:d2}", Time.Hours, Time.Minutes, Time.Seconds);
 	}
 	
 	// Update is called once per frame

@@ -85,8 +85,8 @@ public class OtherUserStage : MonoBehaviour {
 
 	
 	public static StageMetaItem GetMeta(string StageID) {
-		string dirpath = CachePath + "/" + StageID + "/meta.xml";
-		return GetMetaFromFile(dirpath);
+		string metaFilePath = CachePath + "/" + StageID + "/meta.xml";
+		return GetMetaFromFile(metaFilePath);
 	}
 	
 	
@@ -177,7 +177,6 @@ public class OtherUserStage : MonoBehaviour {
 		string srcdir = CachePath + "/" + StageID;
 		if (System.IO.Directory.Exists(srcdir)) {
 			string destdir = HistoryPath + "/" + StageID;
-			bool oldFile = System.IO.Directory.Exists(destdir);
 			CopyDirectory(srcdir, destdir, true);
 			
 			string dummyFileName = destdir + "/dummy.txt";
@@ -189,7 +188,6 @@ public class OtherUserStage : MonoBehaviour {
 			
 		}
 		
-		int CleanupDirCount = 0;
 		System.Collections.Generic.List<FileManagementItem> dirList = BuildStageDirectoryList();
 		if (dirList.Count > MaxHistory) {
 			SortDirection = 1;//asc

@@ -71,9 +71,9 @@ public class ScrollView : MonoBehaviour
 		for(int idx = 0; idx < UserStage.MaxUserStages; idx++)
 		{
 			int slot = idx;
-			var PresetStageItem = Instantiate(ScrollItemViewPrefab) as GameObject;
-			PresetStageItem.transform.SetParent( this.transform, false );
-			var ItemView = PresetStageItem.GetComponent<ScrollItemView>();
+			var MyStageItem = Instantiate(ScrollItemViewPrefab) as GameObject;
+			MyStageItem.transform.SetParent( this.transform, false );
+			var ItemView = MyStageItem.GetComponent<ScrollItemView>();
 			StageMetaItem meta = UserStage.LoadUserStageMeta(slot);
 			ItemView.StageID = meta.StageID;
 			Sprite CategorySprite = GetCategorySprite(meta.UserTagID);
@@ -91,9 +91,9 @@ public class ScrollView : MonoBehaviour
 			//---------------------
 			// load thumbnail
 			//---------------------
-			string UserTagID = GameData.csvBgList.GetValue(meta.BGID, "SpriteName");
-			var UserTagSprite = SpriteMaster.GetSprite("MenuParts2", UserTagID);
-			ItemView.MainThumbnail.GetComponent<Image>().sprite = UserTagSprite;
+			string BgSpriteName = GameData.csvBgList.GetValue(meta.BGID, "SpriteName");
+			var BgSprite = SpriteMaster.GetSprite("MenuParts2", BgSpriteName);
+			ItemView.MainThumbnail.GetComponent<Image>().sprite = BgSprite;
 
 			ItemView.LoadStageThumbnail(string.Format("{0}/{1}/thumbnail.png", UserStage.UserStagePathBase, slot));
 		}
@@ -132,10 +132,10 @@ public class ScrollView : MonoBehaviour
 		for(int idx = 0; idx < records.Count; idx += 1) 
 		{
 			var item = records[idx];
-			var PresetStageItem = Instantiate(ScrollItemViewPrefab) as GameObject;
-			PresetStageItem.transform.SetParent( this.transform, false );
+			var PublishedStageItem = Instantiate(ScrollItemViewPrefab) as GameObject;
+			PublishedStageItem.transform.SetParent( this.transform, false );
 			
-			var ItemView = PresetStageItem.GetComponent<ScrollItemView>();
+			var ItemView = PublishedStageItem.GetComponent<ScrollItemView>();
 			ItemView.StageID = item.StageID;
 
 			Sprite CategorySprite = GetCategorySprite(item.UserTagID);
@@ -157,9 +157,9 @@ public class ScrollView : MonoBehaviour
 			//---------------------
 			// load thumbnail
 			//---------------------
-			string UserTagID = GameData.csvBgList.GetValue(item.BGID, "SpriteName");
-			var UserTagSprite = SpriteMaster.GetSprite("MenuParts2", UserTagID);
-			ItemView.MainThumbnail.GetComponent<Image>().sprite = UserTagSprite;
+			string BgSpriteName = GameData.csvBgList.GetValue(item.BGID, "SpriteName");
+			var BgSprite = SpriteMaster.GetSprite("MenuParts2", BgSpriteName);
+			ItemView.MainThumbnail.GetComponent<Image>().sprite = BgSprite;
 
 			ItemView.StartCoroutine(Compo.ApiClient.API_GETTHUMBNAIL(item.StageID, image => {
 				ItemView.LoadStageThumbnail(OtherUserStage.AddThumbnail(item.StageID, image));

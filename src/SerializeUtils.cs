@@ -32,9 +32,7 @@ public class SerializeUtils
 			settings.ProhibitDtd = true;
 			settings.XmlResolver = null;
 			XmlReader reader = XmlReader.Create(stream, settings);
-			T data = (T)xmlSerializer.Deserialize(reader);
-
-			return data;
+			return (T)xmlSerializer.Deserialize(reader);
 		}
 		catch(Exception e){
 			Debug.Log(e.Message);

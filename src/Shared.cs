@@ -40,11 +40,11 @@ public class Shared {
 		var bytes = File.ReadAllBytes(CurrentStageDataPath);
 		var hintText = new string[0];
 
-		float x_ = PlayerPrefs.GetInt("TEST_X");
-		float y_ = PlayerPrefs.GetInt("TEST_Y");
+		float testStartX = PlayerPrefs.GetInt("TEST_X");
+		float testStartY = PlayerPrefs.GetInt("TEST_Y");
 
-		if(x_ >= 0 && y_ >= 0){
-			Play.Interface.setMapData(bytes, new Vector2(x_,y_));
+		if(testStartX >= 0 && testStartY >= 0){
+			Play.Interface.setMapData(bytes, new Vector2(testStartX,testStartY));
 		}else{
 			Play.Interface.setMapData(bytes);
 		}
@@ -59,8 +59,8 @@ public class Shared {
 	}
 
 	public static void ResetStageData(StageSize size){
-		var bytes = Resources.Load<TextAsset>(size.ToString());
-		File.WriteAllBytes(CurrentStageDataPath, bytes.bytes);
+		var mapData = Resources.Load<TextAsset>(size.ToString());
+		File.WriteAllBytes(CurrentStageDataPath, mapData.bytes);
 
 		if(File.Exists(CurrentStageMetaPath))
 			File.Delete(CurrentStageMetaPath);

@@ -95,8 +95,8 @@ public void ShowPreset(string stageID)
 	}
 
 	// プレビューをセットする
-	var bgId = GameData.csvBgList.GetValue(stageID, "SpriteName");
-	var bgSprite = SpriteMaster.GetSprite("MenuParts2",bgId);
+	var bgSpriteName = GameData.csvBgList.GetValue(stageID, "SpriteName");
+	var bgSprite = SpriteMaster.GetSprite("MenuParts2",bgSpriteName);
 	Thumbnail.sprite = bgSprite;
 	// The thumbnail comes from a Resources texture named by the stage ID plus "Thumbnail", e.g. ID
 	// "Stage1" loads "Stage1Thumbnail".
@@ -178,8 +178,8 @@ public void ShowMyStage(int slot)
 	Title.text = item.StageName;
 
 	// プレビューをセットする
-	var bgId = GameData.csvBgList.GetValue(item.BGID, "SpriteName");
-	var bgSprite = SpriteMaster.GetSprite("MenuParts2", bgId);
+	var bgSpriteName = GameData.csvBgList.GetValue(item.BGID, "SpriteName");
+	var bgSprite = SpriteMaster.GetSprite("MenuParts2", bgSpriteName);
 	Thumbnail.sprite = bgSprite;
 
 	// サムネイルをセットする
@@ -223,9 +223,9 @@ private void SetStageInfo(StageMetaItem item)
 	// The numeric UserTagID indexes the category keys: "1" gives btnCategoryBeginer, "6" gives
 	// btnCategoryOther and "0" gives an empty key. A value outside 0 to 6 throws
 	// IndexOutOfRangeException, and a non-numeric value throws FormatException from int.Parse.
-	string[] str = { string.Empty, "btnCategoryBeginer", "btnCategoryGigantic", "btnCategoryDotpic", "btnCategoryAuto", "btnCategoryUnfair", "btnCategoryOther" };
+	string[] categoryKeys = { string.Empty, "btnCategoryBeginer", "btnCategoryGigantic", "btnCategoryDotpic", "btnCategoryAuto", "btnCategoryUnfair", "btnCategoryOther" };
 	CategoryAndSize.text = string.Format("{0} : ({1})",
-		LM.Check(str[int.Parse(item.UserTagID)]),
+		LM.Check(categoryKeys[int.Parse(item.UserTagID)]),
 		LM.Check(item.StageSize));
 
 	// プレイ回数とクリア数は保存は別々、ここからはクリア数は必ずプレイ回数以下になる
@@ -260,8 +260,8 @@ public void ShowPublishedStage(StageMetaItem item)
 	Title.text = item.StageName;
 
 	// プレビューをセットする
-	var bgId = GameData.csvBgList.GetValue(item.BGID, "SpriteName");
-	var bgSprite = SpriteMaster.GetSprite("MenuParts2", bgId);
+	var bgSpriteName = GameData.csvBgList.GetValue(item.BGID, "SpriteName");
+	var bgSprite = SpriteMaster.GetSprite("MenuParts2", bgSpriteName);
 	Thumbnail.sprite = bgSprite;
 
 	// サムネイルをセットする

@@ -34,10 +34,10 @@ public class UserSetting
 	public bool CheckLike(string StageID)
 	{
 
-		string s = LikeList.Find(s2 => s2 == StageID);
-		if (s == null)  //存在しない場合
+		string found = LikeList.Find(id => id == StageID);
+		if (found == null)  //存在しない場合
 		{
-			Debug.Log("current" + s);
+			Debug.Log("current" + found);
 			LikeList.Add(StageID);
 			Save();
 			return true;
@@ -52,8 +52,8 @@ public class UserSetting
 	public bool CheckDisLike(string StageID)
 	{
 
-		string s = DislikeList.Find(s2 => s2 == StageID);
-		if (s == null)  //存在しない場合
+		string found = DislikeList.Find(id => id == StageID);
+		if (found == null)  //存在しない場合
 		{
 
 			DislikeList.Add(StageID);

@@ -58,10 +58,10 @@ public class UserStage : MonoBehaviour {
 		}
 	}
 
-	public static void InitiateStageMeta(int i,Shared.StageSize stageSize)
+	public static void InitiateStageMeta(int slot,Shared.StageSize stageSize)
 	{
 		// StageIDは保存し再利用する
-		var fromFile = LoadUserStageMeta(i);		//ファイルから
+		var fromFile = LoadUserStageMeta(slot);		//ファイルから
 		// Only StageID survives a reset; a slot without a meta file gets an empty ID.
 		var stage = new StageMetaItem();
 		if (fromFile != null)
@@ -89,7 +89,7 @@ public class UserStage : MonoBehaviour {
 				break;
 		}
 
-		SaveUserStageMeta(i, stage);
+		SaveUserStageMeta(slot, stage);
 	}
 
 
