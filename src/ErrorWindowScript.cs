@@ -279,6 +279,6 @@ public class ErrorWindowScript : MonoBehaviour
         // Loads every sprite in the named Resources asset and returns the first whose name matches
         // exactly, or null when none does.
         var sprites = Resources.LoadAll<Sprite>(fileName);
-        return System.Array.Find(sprites, (sprite) => sprite.name.Equals(spriteName)); ;
+        return System.Array.Find(sprites, (sprite) => sprite.name.Equals(spriteName));
     }
 }

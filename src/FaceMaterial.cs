@@ -16,24 +16,24 @@ public class FaceMaterial : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// 選択した画像を設定
-		Texture2D tex0 = LoadTexture( Shared.PlayerFacePicturePath );
-		if( tex0 )
+		Texture2D playerFace = LoadTexture( Shared.PlayerFacePicturePath );
+		if( playerFace )
 			PlayerAFaceMaterial.SetTexture("_SubTex", LoadTexture( Shared.PlayerFacePicturePath ));
 		else
 			PlayerAFaceMaterial.SetTexture("_SubTex", defaultFaceTexture );
 		
-		Texture2D tex1 = LoadTexture( Shared.EnemyFacePicturePathA );
-		if( tex1 ){
-						EnemyAFaceMaterial.SetTexture ("_SubTex", tex1);
+		Texture2D enemyAFace = LoadTexture( Shared.EnemyFacePicturePathA );
+		if( enemyAFace ){
+						EnemyAFaceMaterial.SetTexture ("_SubTex", enemyAFace);
 						EnemyAFaceMaterial.SetFloat ("_Threshold", 0.5f);
 		}else{
 						EnemyAFaceMaterial.SetFloat ("_Threshold", 1.0f);
 				}
 		
 		EnemyBFaceMaterial.SetTexture("_SubTex", LoadTexture( Shared.EnemyFacePicturePathB ));
-		Texture2D tex2 = LoadTexture( Shared.EnemyFacePicturePathB );
-		if( tex2 ){
-			EnemyBFaceMaterial.SetTexture ("_SubTex", tex2);
+		Texture2D enemyBFace = LoadTexture( Shared.EnemyFacePicturePathB );
+		if( enemyBFace ){
+			EnemyBFaceMaterial.SetTexture ("_SubTex", enemyBFace);
 			EnemyBFaceMaterial.SetFloat ("_Threshold", 0.5f);
 		}else{
 			EnemyBFaceMaterial.SetFloat ("_Threshold", 1.0f);

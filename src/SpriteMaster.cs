@@ -18,9 +18,9 @@ public class SpriteMaster : MonoBehaviour {
 			SpriteHolder.Add(resourceName, sprites);
 		}
 
-		var sprite = System.Array.Find(sprites, (Sprite) =>
+		var sprite = System.Array.Find(sprites, (candidate) =>
 	       {
-			return Sprite.name == spriteName;
+			return candidate.name == spriteName;
 		});
 
 		return sprite;

@@ -7,14 +7,14 @@ using UnityEngine;
 public class UIPlace : MonoBehaviour
 {
     private Vector3 InitialPosition;
-    private bool Memory;
+    private bool PositionRecorded;
 
     public void SetLocalPosition(Vector3 position,float wait = 0)
     {
-        if(!Memory)
+        if(!PositionRecorded)
         {
             this.InitialPosition = this.transform.localPosition;
-            Memory = true;
+            PositionRecorded = true;
         }
         transform.localPosition = position;
     }
@@ -22,10 +22,10 @@ public class UIPlace : MonoBehaviour
     public void Return()
     {
         // If Return comes first, the current position is recorded, so the object does not move.
-        if(!Memory)
+        if(!PositionRecorded)
         {
             this.InitialPosition = this.transform.localPosition;
-            Memory = true;
+            PositionRecorded = true;
         }
         transform.localPosition = InitialPosition;
     }

@@ -57,18 +57,18 @@ public class WebCamera : MonoBehaviour
             // preview shows upright.
             transform.localScale = new Vector3(1.4f, scaleY);
 
-            float uiOffsetX = 0;
-            float uiOffsetZ = 1f;
+            float uvOrigin = 0;
+            float uvSize = 1f;
 
             if (WebCamTexture.devices[_CameraIndex].isFrontFacing)
             {
                 // A UV rect starting at x=1 with width -1 samples the texture right to left, so
                 // the front camera preview reads like a mirror.
-                image.uvRect = new Rect(uiOffsetZ, uiOffsetX, -1f * uiOffsetZ, uiOffsetZ);
+                image.uvRect = new Rect(uvSize, uvOrigin, -1f * uvSize, uvSize);
             }
             else
             {
-                image.uvRect = new Rect(uiOffsetX, uiOffsetX, uiOffsetZ, uiOffsetZ);
+                image.uvRect = new Rect(uvOrigin, uvOrigin, uvSize, uvSize);
             }
 
             image.texture = webCam;
@@ -109,11 +109,10 @@ public class WebCamera : MonoBehaviour
 
     public void ChangePlayerColor()
     {
-        float val = ColorSlider.value;
         // Only the hue is replaced by the slider value; the saturation and brightness of the
         // current tint are kept.
         HSBColor hsb = HSBColor.FromColor(CharacterImageZoom.color);
-        hsb.h = val;
+        hsb.h = ColorSlider.value;
         CharacterImageZoom.color = hsb.ToColor();
         Debug.Log(CharacterImageZoom.color);
 
