@@ -228,12 +228,12 @@ public class MapContentScript : MonoBehaviour {
 			drawWidth = nowMapEditGridWidthMenu;
 		}
 
-		for (int y = 0; y < drawWidth; y++) 
+		for (int x = 0; x < drawWidth; x++) 
 		{
-			for (int x = 0; x < nowMapEditGridHeight; x++) 
+			for (int y = 0; y < nowMapEditGridHeight; y++) 
 			{
-				mapBlockScript[y, x].partsNo = mapDataScript.getMapData(baseX + y, baseY + x);
-				mapBlockScript[y, x].propertyNo = mapDataScript.getPropertyData(baseX + y, baseY + x);
+				mapBlockScript[x, y].partsNo = mapDataScript.getMapData(baseX + x, baseY + y);
+				mapBlockScript[x, y].propertyNo = mapDataScript.getPropertyData(baseX + x, baseY + y);
 			}
 		}
 
@@ -438,7 +438,7 @@ public class MapContentScript : MonoBehaviour {
 		RectTransform rt = (RectTransform)mapScrollViewObj.transform;	// スクロールビュー
 
 		// コンテンツサイズの初期化
-		RectTransform rtTween = (RectTransform)tweenDmyObject.transform;	// スクロールビュー
+		RectTransform rtTween = (RectTransform)tweenDmyObject.transform;	// tween pos制御領域
 		rtTween.anchoredPosition = new Vector2(rt.sizeDelta.x,rtTween.anchoredPosition.y);
 
 		// 見えなくなる分を表示領域から減らす
@@ -469,7 +469,7 @@ public class MapContentScript : MonoBehaviour {
 		iTween.MoveTo(mapScrollViewObj, iTween.Hash("islocal", true,"x", defaultViewX, "y", 0f, "time", time,"easetype", iTween.EaseType.linear));
 
 		// コンテンツサイズの設定
-		RectTransform rtTween = (RectTransform)tweenDmyObject.transform;	// スクロールビュー
+		RectTransform rtTween = (RectTransform)tweenDmyObject.transform;	// tween pos制御領域
 		rtTween.anchoredPosition = new Vector2(rt.sizeDelta.x,rtTween.anchoredPosition.y);
 
 		// 見えなくなる分を表示領域から減らす
@@ -503,7 +503,7 @@ public class MapContentScript : MonoBehaviour {
 	{
 		// 表示領域の横幅再設定
 		RectTransform rt = (RectTransform)mapScrollViewObj.transform;	// スクロールビュー
-		RectTransform rtTween = (RectTransform)tweenDmyObject.transform;	// スクロールビュー
+		RectTransform rtTween = (RectTransform)tweenDmyObject.transform;	// tween pos制御領域
 		rt.sizeDelta= new Vector2(rtTween.anchoredPosition.x,rt.sizeDelta.y);
 
 		RectTransform rtFrame = (RectTransform)mapFrameRightObj.transform;	// マップ外枠右端

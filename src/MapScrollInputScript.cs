@@ -21,8 +21,7 @@ public class MapScrollInputScript : MonoBehaviour, IBeginDragHandler, IDragHandl
 
     void Start() {
         //自分を画面全体と同じサイズにする。こうしないとドラッグ時のスクロールが画面の一部だけになってしまう
-        RectTransform tmpRect = (RectTransform)transform;
-        tmpRect.sizeDelta = new Vector2(0, 0);
+        ((RectTransform)transform).sizeDelta = new Vector2(0, 0);
 
         //情報
         keyPrevTime = 0;

@@ -183,14 +183,14 @@ public class RadarViewScript : MonoBehaviour, IBeginDragHandler, IDragHandler, I
         }
         positionGaps[0] = new Vector2(pedData.position.x - lastPosition.x, pedData.position.y - lastPosition.y);
 
-        Vector2 tmpPosition = Vector2.zero;
+        Vector2 dragStep = Vector2.zero;
         for (int i = 0; i < 5; ++i) {
-            tmpPosition.x += positionGaps[i].x;
-            tmpPosition.y += positionGaps[i].y;
+            dragStep.x += positionGaps[i].x;
+            dragStep.y += positionGaps[i].y;
         }
         // The five-delta sum is divided by 10, so each step is half the recent average: deltas of
         // 4 on every sample give 20 / 10 = 2.
-        tmpPosition = new Vector2(tmpPosition.x / 10, tmpPosition.y / 10);
+        dragStep = new Vector2(dragStep.x / 10, dragStep.y / 10);
         lastPosition = new Vector2(pedData.position.x, pedData.position.y);
 
 
@@ -199,16 +199,16 @@ public class RadarViewScript : MonoBehaviour, IBeginDragHandler, IDragHandler, I
         float modx = 1.2f;
         float mody = 1.2f;
 
-        if (Mathf.Abs(tmpPosition.x) > 7 || Mathf.Abs(tmpPosition.y) > 7) {
+        if (Mathf.Abs(dragStep.x) > 7 || Mathf.Abs(dragStep.y) > 7) {
             dragCount = 99999;
         }
-        if (Mathf.Abs(tmpPosition.x) < 7 && Mathf.Abs(tmpPosition.y) < 7) {
+        if (Mathf.Abs(dragStep.x) < 7 && Mathf.Abs(dragStep.y) < 7) {
             modx = 1;
         }
-        if (Mathf.Abs(tmpPosition.x) < 5 && Mathf.Abs(tmpPosition.y) < 5) {
+        if (Mathf.Abs(dragStep.x) < 5 && Mathf.Abs(dragStep.y) < 5) {
             modx = 0.8f;
         }
-        if (Mathf.Abs(tmpPosition.x) < 2 && Mathf.Abs(tmpPosition.y) < 2) {
+        if (Mathf.Abs(dragStep.x) < 2 && Mathf.Abs(dragStep.y) < 2) {
             modx = 0.6f;
         }
 
@@ -216,8 +216,8 @@ public class RadarViewScript : MonoBehaviour, IBeginDragHandler, IDragHandler, I
         // Dividing by the view's own scale turns screen movement into the frame's local units, so
         // the frame follows the pointer whether the view is docked at 1.4 or enlarged to 3.9.
         Vector3 changePosition = new Vector3(
-            radarAreaObj.transform.localPosition.x + (tmpPosition.x * modx) / gameObject.transform.localScale.x,
-            radarAreaObj.transform.localPosition.y + (tmpPosition.y * mody) / gameObject.transform.localScale.y,
+            radarAreaObj.transform.localPosition.x + (dragStep.x * modx) / gameObject.transform.localScale.x,
+            radarAreaObj.transform.localPosition.y + (dragStep.y * mody) / gameObject.transform.localScale.y,
             0);
 
         if (changePosition.x < radarAreaMinPosition.x) {
@@ -271,7 +271,7 @@ public class RadarViewScript : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
             mapIsUp = true;
             soundController.GetComponent<SoundController>().playSE(radarOpenSE);
-            switchButton.GetComponent<Image>().sprite = allowSprites[(int)SPRITE_ALLOW_DOWN];
+            switchButton.GetComponent<Image>().sprite = allowSprites[SPRITE_ALLOW_DOWN];
             iTween.MoveTo(gameObject, iTween.Hash("islocal", true, "x", 290f, "y", 0f, "time", 0.5f, "easetype", iTween.EaseType.easeInOutBack));
             iTween.ScaleTo(gameObject, iTween.Hash("x", 3.9f, "y", 3.9f, "time", 0.5f, "easetype", iTween.EaseType.easeInOutBack));
 
@@ -285,7 +285,7 @@ public class RadarViewScript : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
             mapIsUp = false;
             soundController.GetComponent<SoundController>().playSE(radarCloseSE);
-            switchButton.GetComponent<Image>().sprite = allowSprites[(int)SPRITE_ALLOW_UP];
+            switchButton.GetComponent<Image>().sprite = allowSprites[SPRITE_ALLOW_UP];
             iTween.MoveTo(gameObject, iTween.Hash("islocal", true, "x", 2f, "y", -201f, "time", 0.5f, "easetype", iTween.EaseType.easeInOutBack));
             iTween.ScaleTo(gameObject, iTween.Hash("x", 1.4f, "y", 1.4f, "time", 0.5f, "easetype", iTween.EaseType.easeInOutBack, "oncomplete", "switchRadarArea_itweenCallBack00", "oncompletetarget", gameObject));
         }
