@@ -22,12 +22,12 @@ namespace Play
 		void Start () {
 			block = new BlockFunction.BlockProperty(gameObject);
 			block.saveObject();
-			int	cannon = BlockFunction.getPropertyByName (gameObject.name) - 68;
-			if( cannon < 0 ){
-				cannon = 0;
+			int	setting = BlockFunction.getPropertyByName (gameObject.name) - 68;
+			if( setting < 0 ){
+				setting = 0;
 			}
-			rotate = degreeTable [cannon % 4];
-			force = speedTable[cannon / 4 % 2];
+			rotate = degreeTable [setting % 4];
+			force = speedTable[setting / 4 % 2];
 
 			this.cannon = gameObject.transform.FindChild ("Cannon").gameObject.transform;
 			this.cannon.rotation = Quaternion.AngleAxis (rotate, Vector3.forward);

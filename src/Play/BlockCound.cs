@@ -21,14 +21,14 @@ namespace Play
 
 		void Start ()
 		{
-			GameObject obj = Instantiate (gameObject, _transform.position, _transform.rotation) as GameObject;
+			GameObject copy = Instantiate (gameObject, _transform.position, _transform.rotation) as GameObject;
 			// Disabling the copy's script keeps its Start from running, so the copy never clones
 			// itself again.
-			obj.GetComponent<BlockCound> ().enabled = false;
-			obj.GetComponent<SpriteRenderer> ().enabled = false;
-			obj.tag = "Untagged";
-			obj.transform.parent = _transform;
-			obj.layer = 8;
+			copy.GetComponent<BlockCound> ().enabled = false;
+			copy.GetComponent<SpriteRenderer> ().enabled = false;
+			copy.tag = "Untagged";
+			copy.transform.parent = _transform;
+			copy.layer = 8;
 		}
 
 		void Update ()

@@ -50,7 +50,7 @@ namespace Play
 				Globals.playerIsExit = true;
 				HDU.pauseButtons();
 				Instantiate(Resources.Load("Effect/EffectBalloonGoal"));
-				SoundManager.Instance.PlaySE(13);
+				SoundManager.Instance.PlaySE((int)SoundManager.DataSE.clear);
 			}
 		}
 	}

@@ -41,7 +41,7 @@ namespace Play
 				vector = vectorArray[dir];
 				vel = property / 16;
 				vel += 1;
-				vector *= (float)vel;
+				vector *= vel;
 				dist = property % 4;
 				dist += 1;
 				frames = dist * 48 * 2;

@@ -25,11 +25,11 @@ namespace Play
 
         void Start()
         {
-            int n = BlockFunction.getPropertyByName(gameObject.name);
+            int property = BlockFunction.getPropertyByName(gameObject.name);
 
             // The name-derived property picks the delay modulo 4; e.g. property 5 gives time[1] =
             // 0.5, which is 30 Update calls.
-            this.counter = (int)(time[n % 4] * 60.0f);
+            this.counter = (int)(time[property % 4] * 60.0f);
         }
 
         void Update()

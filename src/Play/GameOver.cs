@@ -141,16 +141,12 @@ namespace Play
 		}
 
 		private string ShareText(){
-			string text = ShareTextFormat;
-			string lang = Application.systemLanguage.ToString();
-			return text.Replace("$try",Interface.miss.ToString()).Replace("$stage",Interface.stageName);
+			return ShareTextFormat.Replace("$try",Interface.miss.ToString()).Replace("$stage",Interface.stageName);
 		}
 
 		private string ShareURL()
 		{
-			string url = string.Empty;
-			url = "http://share.example/triptrap";
-			return url;
+			return "http://share.example/triptrap";
 		}
 
 		private void GASendGiveupEvent()
@@ -182,7 +178,7 @@ namespace Play
 			                         .SetEventCategory("gameover")
 			                         .SetEventAction("share")
 			                         .SetEventLabel(Interface.stageName)
-			                         .SetEventValue((long)Interface.miss));
+			                         .SetEventValue(Interface.miss));
 			googleAnalytics.DispatchHits();
 		}
 				

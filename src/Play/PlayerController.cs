@@ -193,7 +193,7 @@ namespace Play
             if( (playTime += 1 ) == 15 )
             {
                 Instantiate( Resources.Load( "Effect/EffectBalloonStart" ) );
-                SoundManager.Instance.PlaySE( 12 );
+                SoundManager.Instance.PlaySE( (int)SoundManager.DataSE.startLine );
             }
 
             if( deadPhase != DEAD_PHASE.ALIVE  )
@@ -363,25 +363,25 @@ namespace Play
 
             _rigidbody2D.gravityScale = 3;
 
-            float angle = 0;
+            float direction = 0;
             if( Globals.buttonROn && Globals.buttonLOn ) { }
             else if( !Globals.inputDisable )
             {
                 if( Globals.buttonROn )
                 {
-                    angle = 1;
+                    direction = 1;
                     setAnimationFlag( AnimeStatus.RIGHT );
                     Globals.playerFaceRight = true;
                 }
                 if( Globals.buttonLOn )
                 {
-                    angle = -1;
+                    direction = -1;
                     resetAnimationFlag( AnimeStatus.RIGHT );
                     Globals.playerFaceRight = false;
                 }
             }
 
-            Globals.playerVelocity += new Vector2( angle * moveVelocity, _rigidbody2D.velocity.y ); 
+            Globals.playerVelocity += new Vector2( direction * moveVelocity, _rigidbody2D.velocity.y ); 
 
             grounded = Physics2D.Linecast( hitGroundL.position, hitGroundR.position, groundLayer );
 
@@ -473,7 +473,7 @@ namespace Play
                 {
                     setAnimationFlag( AnimeStatus.ICE );
                 }
-                else if( angle != 0 )
+                else if( direction != 0 )
                 {
                     setAnimationFlag( AnimeStatus.MOVE );
                 }
@@ -495,25 +495,25 @@ namespace Play
 
             _rigidbody2D.gravityScale = 2.6f;
 
-            float angle = 0;
+            float direction = 0;
             if( Globals.buttonROn && Globals.buttonLOn ) { }
             else if( !Globals.inputDisable )
             {
                 if( Globals.buttonROn ) 
                 { 
-                    angle = 1; 
+                    direction = 1; 
                     setAnimationFlag( AnimeStatus.RIGHT );
                     Globals.playerFaceRight = true;
                 }
                 if( Globals.buttonLOn ) 
                 { 
-                    angle = -1; 
+                    direction = -1; 
                     resetAnimationFlag( AnimeStatus.RIGHT );
                     Globals.playerFaceRight = false;
                 }
             }
 
-            Globals.playerVelocity += new Vector2( angle * moveVelocity, _rigidbody2D.velocity.y ); 
+            Globals.playerVelocity += new Vector2( direction * moveVelocity, _rigidbody2D.velocity.y ); 
 
             if( Globals.buttonJHit && !Globals.inputDisable )
             { 
@@ -626,7 +626,7 @@ namespace Play
                 fire = true;
                 
                 createEffectSmokeL();
-                SoundManager.Instance.PlaySE( 16 );
+                SoundManager.Instance.PlaySE( (int)SoundManager.DataSE.shot );
 
                 while( Globals.playerIsCannon )
                 {

@@ -90,8 +90,8 @@ namespace Play {
                     dead = true;
                 }
             } else {
-                float dy = other.gameObject.transform.position.y;
-                if (dy - _transform.position.y > -0.48f) {
+                float otherY = other.gameObject.transform.position.y;
+                if (otherY - _transform.position.y > -0.48f) {
                     trans.x *= -1;
                     _transform.Translate(trans);
                 }

@@ -99,8 +99,7 @@ namespace Play {
                 }
                 skip = false;
                 
-                Vector2 vec = _rigidbody2D.velocity;
-                if (vec.y >= -0.1f) {
+                if (_rigidbody2D.velocity.y >= -0.1f) {
                     _transform.Translate(trans);
                 }
                 
@@ -149,8 +148,8 @@ namespace Play {
                     dead = true;
                 }
             } else {
-                float dy = other.gameObject.transform.position.y;
-                if (dy - _transform.position.y > -0.48f) {
+                float otherY = other.gameObject.transform.position.y;
+                if (otherY - _transform.position.y > -0.48f) {
                     trans.x *= -1;
                     _transform.Translate(trans);
                 }

@@ -16,7 +16,7 @@ namespace Play {
         
         private int life_time;
         private int time;           // 生存時間カウンタ
-        private float degreen;       // 角度
+        private float angle;       // 角度
 
         private float speed;
         
@@ -73,7 +73,7 @@ namespace Play {
         IEnumerator proc() {
             while (!dead) {
                 _rigidbody2D.velocity = velocity
-                    + fluctuation * Mathf.Sin(degreen += 0.1f);
+                    + fluctuation * Mathf.Sin(angle += 0.1f);
                 
                 if (velocity.x >= 0) {
                     _animator.SetTrigger("isRight");
