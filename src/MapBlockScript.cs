@@ -171,16 +171,16 @@ public class MapBlockScript : MonoBehaviour {
 					propertyIcon.SetActive (true);
 					Image propertyIconImage = propertyIcon.GetComponent<Image> ();
 					switch (propertyNo) {
-						case 64:
+						case MapDataScript.PROPERTY_NO_TIME1:
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_time1");
 							break;
-						case 65:
+						case MapDataScript.PROPERTY_NO_TIME2:
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_time2");
 							break;
-						case 66:
+						case MapDataScript.PROPERTY_NO_TIME3:
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_time3");
 							break;
-						case 67:
+						case MapDataScript.PROPERTY_NO_TIME4:
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_time4");
 							break;
 						default:
@@ -243,35 +243,35 @@ public class MapBlockScript : MonoBehaviour {
 					cannonParts.transform.Rotate (new Vector3 (0f, 0f, cannonParts.transform.eulerAngles.z * (-1f))	);
 					propertyIconImage = propertyIcon.GetComponent<Image> ();
 					switch (propertyNo) {
-						case 68:
+						case MapDataScript.PROPERTY_NO_CANNON_L30S:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, 60f)	);
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left1");
 							break;
-						case 69:
+						case MapDataScript.PROPERTY_NO_CANNON_L60S:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, 30f)	);
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left1");
 							break;
-						case 71:
+						case MapDataScript.PROPERTY_NO_CANNON_R30S:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, -60f)	);
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right1");
 							break;
-						case 70:
+						case MapDataScript.PROPERTY_NO_CANNON_R60S:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, -30f)	);
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right1");
 							break;
-						case 72:
+						case MapDataScript.PROPERTY_NO_CANNON_L30L:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, 60f)	);
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left4");
 							break;
-						case 73:
+						case MapDataScript.PROPERTY_NO_CANNON_L60L:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, 30f)	);
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_left4");
 							break;
-						case 75:
+						case MapDataScript.PROPERTY_NO_CANNON_R30L:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, -60f)	);
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right4");
 							break;
-						case 74:
+						case MapDataScript.PROPERTY_NO_CANNON_R60L:
 							cannonParts.transform.Rotate (new Vector3 (0f, 0f, -30f)	);
 							propertyIconImage.sprite = GetSprite (PartsContentScript.SPRITE_PROPERTY, "Images/block_property_right4");
 							break;

@@ -411,16 +411,16 @@ public class PropatyWindowScript : MonoBehaviour
 		case 64:
 			switch (timeKind) {
 			case 1:
-				propaty = 64;
+				propaty = MapDataScript.PROPERTY_NO_TIME1;
 				break;
 			case 2:
-				propaty = 65;
+				propaty = MapDataScript.PROPERTY_NO_TIME2;
 				break;
 			case 3:
-				propaty = 66;
+				propaty = MapDataScript.PROPERTY_NO_TIME3;
 				break;
 			case 4:
-				propaty = 67;
+				propaty = MapDataScript.PROPERTY_NO_TIME4;
 				break;
 			}
 			break;
@@ -456,40 +456,40 @@ public class PropatyWindowScript : MonoBehaviour
 			case 1:
 				switch (timeKind) {
 				case 1:
-					propaty = 68;
+					propaty = MapDataScript.PROPERTY_NO_CANNON_L30S;
 					break;
 				case 2:
-					propaty = 72;
+					propaty = MapDataScript.PROPERTY_NO_CANNON_L30L;
 					break;
 				}
 				break;
 			case 2:
 				switch (timeKind) {
 				case 1:
-					propaty = 69;
+					propaty = MapDataScript.PROPERTY_NO_CANNON_L60S;
 					break;
 				case 2:
-					propaty = 73;
+					propaty = MapDataScript.PROPERTY_NO_CANNON_L60L;
 					break;
 				}
 				break;
 			case 3:
 				switch (timeKind) {
 				case 1:
-					propaty = 71;
+					propaty = MapDataScript.PROPERTY_NO_CANNON_R30S;
 					break;
 				case 2:
-					propaty = 75;
+					propaty = MapDataScript.PROPERTY_NO_CANNON_R30L;
 					break;
 				}
 				break;
 			case 4:
 				switch (timeKind) {
 				case 1:
-					propaty = 70;
+					propaty = MapDataScript.PROPERTY_NO_CANNON_R60S;
 					break;
 				case 2:
-					propaty = 74;
+					propaty = MapDataScript.PROPERTY_NO_CANNON_R60L;
 					break;
 				}
 				break;
