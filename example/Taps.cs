@@ -197,7 +197,7 @@ public static class Taps {
 
 	public static void Put(string[] args) {
 		GameObject go = Find(args[0]);
-		go.transform.position = new Vector3(float.Parse(args[1]) * 0.48f, float.Parse(args[2]) * 0.48f, go.transform.position.z);
+		go.transform.position = new Vector3(float.Parse(args[1]) * Prefabs.Cell, float.Parse(args[2]) * Prefabs.Cell, go.transform.position.z);
 		EngineHost.Step(1);
 	}
 }

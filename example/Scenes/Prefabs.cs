@@ -61,12 +61,10 @@ public static class Prefabs {
 			FaceParts.AddApplyFace(Child(model, "Face"), ApplyFace.FaceType.PlayerA);
 			return model;
 		});
-		foreach (string effect in new[] { "EffectSmoke_L", "EffectSmoke_M", "EffectSmoke_S", "EffectSparkle" }) {
-			string name = effect;
+		foreach (string name in new[] { "EffectSmoke_L", "EffectSmoke_M", "EffectSmoke_S", "EffectSparkle" }) {
 			EngineHost.RegisterPrefab("Effect/" + name, () => { GameObject go = Sprite2D(name); go.AddComponent<ParticleSystem>(); go.AddComponent<EffectParticle>(); return go; });
 		}
-		foreach (string balloon in new[] { "EffectBalloonStart", "EffectBalloonGoal", "EffectBalloonCheckPoint" }) {
-			string name = balloon;
+		foreach (string name in new[] { "EffectBalloonStart", "EffectBalloonGoal", "EffectBalloonCheckPoint" }) {
 			EngineHost.RegisterPrefab("Effect/" + name, () => { GameObject go = Sprite2D(name); go.AddComponent<EffectBalloon>(); return go; });
 		}
 		for (int n = 0; n < 5; n++) {

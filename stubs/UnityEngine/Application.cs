@@ -50,7 +50,7 @@ namespace UnityEngine
 		/// <summary>A relative name is put in persistentDataPath, as on the phones the game was made for.</summary>
 		public static void CaptureScreenshot(string filename)
 		{
-			ScreenCapture2.WriteBlankPng(Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename));
+			BlankScreenshot.WriteBlankPng(Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename));
 		}
 	}
 }

@@ -197,7 +197,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Application.CaptureScreenshot's file: the screen is never drawn, so the picture is blank.</summary>
-	internal static class ScreenCapture2
+	internal static class BlankScreenshot
 	{
 		internal static void WriteBlankPng(string path)
 		{

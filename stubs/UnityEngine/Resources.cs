@@ -46,8 +46,7 @@ namespace UnityEngine
 			}
 			string file = FindFile(path, type);
 			if (file == null) return null;
-			string ext = Path.GetExtension(file).ToLowerInvariant();
-			bool image = ext == ".png" || ext == ".jpg" || ext == ".jpeg";
+			bool image = IsImage(file);
 			if (image && type == typeof(Sprite)) return Cached(file + "|Sprite", () => {
 				Texture2D tex = (Texture2D)Load(path, typeof(Texture2D));
 				return Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));

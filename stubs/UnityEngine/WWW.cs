@@ -66,7 +66,7 @@ namespace UnityEngine
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
 
-		public WWW(string url) : this(url, (WWWForm)null) { }
+		public WWW(string url) : this(url, null) { }
 
 		public WWW(string url, WWWForm form)
 		{
