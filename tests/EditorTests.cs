@@ -178,7 +178,7 @@ public class EditorTests {
 		Assert.Equal((0, 272), Cell(10, 4));
 		Host.Run("tap ButtonTestPlay", "5");
 		Assert.Equal("play", Application.loadedLevelName);
-		Assert.Equal(10 * 0.48f, Host.Find("Player").transform.position.x, 2);	// at the test start, not the gate (2, 4)
+		Assert.Equal(10 * Prefabs.Cell, Host.Find("Player").transform.position.x, 2);	// at the test start, not the gate (2, 4)
 		Assert.Equal(File.ReadAllBytes(UserStage.GetUserStageFilePath(Slot)), Play.Interface.mapData);
 		Host.NoErrors();
 	}

@@ -11,7 +11,7 @@ using Xunit;
 
 public static class Host {
 	public static readonly string Save = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-	public static readonly string Keys = Path.Combine(Save + "-keys");
+	public static readonly string Keys = Save + "-keys";
 	static Microsoft.AspNetCore.Builder.WebApplication server;
 
 	static Host() {

@@ -10,7 +10,7 @@ using Xunit;
 using Play;
 
 public class PlayTests {
-	const float Cell = 0.48f;
+	const float Cell = Prefabs.Cell;
 
 	// ---- input: stages in the editor's map format, started the way the game starts them ----
 
