@@ -514,9 +514,6 @@ public class PropatyWindowScript : MonoBehaviour
 				} else if (directionKind == 2) {
 					directionKind = 1;
 				}
-				if (lengthKind == 2) {
-					lengthKind = 4;
-				}
 			}
 			propaty = (short)((lengthKind - 1) * 16 + (directionKind - 1) * 4 + (timeKind - 1));
 			break;

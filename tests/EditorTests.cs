@@ -101,9 +101,9 @@ public class EditorTests {
 		Assert.Equal((0, 272), Cell(9, 5));
 		Assert.Equal(-700f, Host.Find("PropertyWindow").transform.localPosition.y, 1);
 
-		// the rotating mine's defaults: the second speed button reads "speed 4", stored as speed 4: (4-1)*16 + 0*4 + (4-1)
+		// the rotating mine's defaults: the second speed stored as index 1: (2-1)*16 + 0*4 + (4-1)
 		Host.Run("tap tab_7", "20", "tap parts_267", "tap mb_10x03", "40", "tap OKButton1", "60");
-		Assert.Equal((267 + 1, 51 + 273), Cell(10, 5));
+		Assert.Equal((267 + 1, 19 + 273), Cell(10, 5));
 
 		// zoomed out, a mover near the view's right edge moves right 4 cells; a long press erases it and its move area
 		MapDataScript data = Host.Find("MapData").GetComponent<MapDataScript>();
